@@ -1,0 +1,172 @@
+using System;
+using System.Drawing.Design;
+using System.Collections.Generic;
+using LogicBase.Core;
+using LogicBase.Core.Data;
+using LogicBase.Core.Data.DataTypes;
+using LogicBase.Core.Data.TypeEditors;
+using LogicBase.Core.PropertySheets;
+using LogicBase.Core.Utilities.PropertySheets;
+using LogicBase.Framework;
+using SD.Components.DB;
+using System.ComponentModel;
+
+namespace SD.Components.DB
+{
+    [Serializable]
+    [ComponentCategoryAttribute("ServiceDesk.Data.Changes")]
+    [PropertyPageJoinAttribute("Params Usage", "input params", "output params")]
+    [LogicBase.Core.Licensing.New.Attributes.ServiceContextAttribute("ServiceDesk")]
+    public class GetChangeRequestsNotCompleted : LogicBase.Core.AbstractMultiPathProcessComponent,
+            LogicBase.Core.IMultiPathDataAdded
+    {
+        public const string DonePath = "Done";
+        public const string NoResultPath = "NoResult";
+
+        private bool _canReturnNull = false;
+
+        [Category("output")]
+        public bool MethodCanReturnNull
+        {
+            get { return _canReturnNull; }
+            set { _canReturnNull = value; }
+        }
+
+        private WebParamUsageType _usage_Input_exchangeQueueName = WebParamUsageType.Variable;
+
+        [PropertyEditor(typeof(LogicBase.Core.Utilities.PropertySheets.RadioButtonGroup))]
+        [DisplayName("exchangeQueueName")]
+        [Category("input params")]
+        public WebParamUsageType Usage_Input_exchangeQueueName
+        {
+            get { return _usage_Input_exchangeQueueName; }
+            set { _usage_Input_exchangeQueueName = value; IsValid(true); }
+        }
+
+        private VariableOrValueDataType _exchangeQueueName = new VariableOrValueDataType(typeof(string));
+
+        [Category("input"), VariableTypeAttribute(typeof(string)), HideIfValueIs("Usage_Input_exchangeQueueName", WebParamUsageType.ManualInput)]
+        public VariableOrValueDataType exchangeQueueName
+        {
+            get { return _exchangeQueueName; }
+            set { _exchangeQueueName = value;
+            IsValid(true);
+            }
+        }
+
+        [VariableTypeAttribute(typeof(SD.DataTypesCore.Change.ChangeRequestSearchResult), false, true),
+        Category("output"), Editor(typeof(VariableTypeEditor), typeof(UITypeEditor))]
+        public string ResultVariableName
+        {
+            get { return _resultName; }
+            set { _resultName = value;
+            IsValid(true);
+            }
+        }
+        private string _resultName = "GetChangeRequestNotCompleted_Result";
+
+        protected override LogicBase.Framework.InvalidReason[] RunValidation()
+        {
+            var reasons = new LogicBase.Framework.InvalidReasonsList();
+
+            if (!(exchangeQueueName.IsFilledIn()))
+            {
+                if (Usage_Input_exchangeQueueName == WebParamUsageType.None)
+                {
+                    reasons.Add(new InvalidReason(this, "exchangeQueueName is empty", BreakLevel.NotCritical, "exchangeQueueName"));
+                }
+                else if (Usage_Input_exchangeQueueName == WebParamUsageType.Variable)
+                {
+                    reasons.Add(new InvalidReason(this, "exchangeQueueName must be filled in", BreakLevel.CriticalNoRun, "exchangeQueueName"));
+                }
+            }
+            return reasons.GetInvalidReasons();
+        }
+
+        #region IStorable Members
+
+        public override void WriteToStream(LogicBase.Framework.ObjectWriteStream stream)
+        {
+            base.WriteToStream(stream);
+
+            stream.AddValue("_canReturnNull", _canReturnNull);
+            stream.AddValue("_exchangeQueueName", _exchangeQueueName);
+            stream.AddValue("_resultName", _resultName);
+            stream.AddValue("_usage_Input_exchangeQueueName", _usage_Input_exchangeQueueName);
+
+        }
+
+        public override void ReadFromStream(LogicBase.Framework.ObjectReadStream stream)
+        {
+            base.ReadFromStream(stream);
+
+            _canReturnNull = stream.GetBoolean("_canReturnNull");
+            _exchangeQueueName = (VariableOrValueDataType)stream.GetValue("_exchangeQueueName", typeof(VariableOrValueDataType));
+            _resultName = stream.GetString("_resultName");
+            if (stream.ContainsValue("_usage_Input_exchangeQueueName")) _usage_Input_exchangeQueueName = (WebParamUsageType)stream.GetValue("_usage_Input_exchangeQueueName", typeof(WebParamUsageType));
+        }
+
+        #endregion
+
+        #region IMultiPathComponent Members
+
+        public override string[] GetConnectionPaths()
+        {
+            if (MethodCanReturnNull)
+            {
+                return new string[] { DonePath, NoResultPath };
+            }
+            else
+            {
+                return new string[] { DonePath };
+            }
+        }
+
+        public override string Run(IData data)
+        {
+            try
+            {
+                string sExchangeQueueName = (string)exchangeQueueName.GetValue(data);
+
+                string sResultVariableName = ResultVariableName;
+
+                data[sResultVariableName] = ChangeRequestDBComponents.GetChangeRequestsNotCompleted(
+                    @sExchangeQueueName);
+
+                if (data[sResultVariableName] == null && MethodCanReturnNull)
+                {
+                    return NoResultPath;
+                }
+                if (data[sResultVariableName] == null && !MethodCanReturnNull)
+                {
+                    var ex = new Exception("Null return is not allowed");
+                    if (IsErrorEnabled) LogError(data, ex);
+                    throw ex;
+                }
+
+                return DonePath;
+            }
+            catch (Exception err)
+            {
+                LogDebug(data, err.Message);
+                throw;
+            }
+        }
+
+        #endregion
+
+        #region IMultiPathDataAdded Members
+
+        public DataDefinition[] GetAddedData(string path)
+        {
+            List<DataDefinition> definitions = new List<DataDefinition>();
+
+            if (!(ResultVariableName == null || ResultVariableName == string.Empty) && path == DonePath)
+                definitions.Add(new DataDefinition(ResultVariableName, typeof(SD.DataTypesCore.Change.ChangeRequestSearchResult), false));
+
+            return definitions.ToArray();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Text;
+
+using LogicBase.Core;
+using LogicBase.Core.Data.DataTypes;
+using LogicBase.Core.PropertySheets;
+using LogicBase.Core.Utilities;
+using LogicBase.Core.Utilities.PropertySheets;
+using LogicBase;
+using LogicBase.Framework;
+using SD.DataTypesCore.Data.Incident;
+
+namespace SD.Components.SLAComponents
+{
+    /// <summary>
+    /// <para>
+    /// Given a SLA and levelname returns the SLA compliance for the level
+    /// </para>
+    /// </summary>
+    [Serializable]
+    [PropertyPageJoin("Params Usage", "input params", "output params")]
+    [ComponentCategory("ServiceDesk.Data.SLA.Advanced")]
+    public class GetComplianceBySLAAndLevelName
+        : LogicBase.Core.AbstractMultiPathProcessComponent,
+        LogicBase.Core.IMultiPathDataAdded, LogicBase.Core.IMultiPathComponent,
+        LogicBase.Core.IOrchestrationComponent, LogicBase.Framework.IStorable
+    {
+        public const string DonePath = "Done";
+        public const string NoResultPath = "NoResult";
+
+        #region Input properties
+
+        private WebParamUsageType _usage_Input_serviceLevelAgreement = WebParamUsageType.isConstantValue;
+
+        [Category("input params"),
+            DisplayName("serviceLevelAgreement")]
+        [PropertyEditor(typeof(RadioButtonGroup))]
+        public WebParamUsageType Usage_Input_serviceLevelAgreement
+        {
+            get { return _usage_Input_serviceLevelAgreement; }
+            set { _usage_Input_serviceLevelAgreement = value; this.IsValid(true); }
+        }
+
+        private WebParamUsageType _usage_Input_levelName = WebParamUsageType.isConstantValue;
+
+        [Category("input params"),
+            DisplayName("levelName")]
+        [PropertyEditor(typeof(RadioButtonGroup))]
+        public WebParamUsageType Usage_Input_levelName
+        {
+            get { return _usage_Input_levelName; }
+            set { _usage_Input_levelName = value; this.IsValid(true); }
+        }
+
+        
+        private VariableOrValueDataType _serviceLevelAgreement = new VariableOrValueDataType(typeof(SD.DataTypesCore.Data.Incident.SLA));
+
+        [Category("input"), VariableType(typeof(SD.DataTypesCore.Data.Incident.SLA))]
+        [HideIfValueIs("Usage_Input_serviceLevelAgreement", WebParamUsageType.isMappedValue)]
+        public VariableOrValueDataType serviceLevelAgreement
+        {
+            get { return _serviceLevelAgreement; }
+            set { _serviceLevelAgreement = value; this.IsValid(true); }
+        }
+
+        private VariableOrValueDataType _levelName = new VariableOrValueDataType(typeof(string));
+
+        [Category("input"), VariableType(typeof(string))]
+        [HideIfValueIs("Usage_Input_levelName", WebParamUsageType.isMappedValue)]
+        public VariableOrValueDataType levelName
+        {
+            get { return _levelName; }
+            set { _levelName = value; this.IsValid(true); }
+        }
+
+        #endregion
+
+        #region property result
+                
+        private string _resultName = "GetComplianceComponent_Result";
+
+        [Category("output"), StringNotEmptyRule("'ResultVariableName' must be supplied")]
+        [Editor(typeof(LogicBase.Core.Data.TypeEditors.VariableTypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
+        [VariableType(typeof(SD.DataTypesCore.Data.Incident.SLACompliance), false, true)]
+        public string ResultVariableName
+        {
+            get { return _resultName; }
+            set { _resultName = value; this.IsValid(true); }
+        }
+
+        #endregion
+
+        protected override InvalidReason[] RunValidation()
+        {
+            InvalidReasonsList reasons = new InvalidReasonsList();
+
+            #region Input
+            
+            if (!serviceLevelAgreement.IsFilledIn())
+            {
+                if (Usage_Input_serviceLevelAgreement == WebParamUsageType.isConstantValue)
+                    reasons.Add(new InvalidReason(this, "serviceLevelAgreement is empty", BreakLevel.CannotExecuteComponent, "serviceLevelAgreement"));
+                else if (Usage_Input_serviceLevelAgreement == WebParamUsageType.isPropertyValue)
+                    reasons.Add(new InvalidReason(this, "serviceLevelAgreement must be filled in", BreakLevel.CannotRunStatus, "serviceLevelAgreement"));
+            }
+
+            if (!levelName.IsFilledIn())
+            {
+                if (Usage_Input_levelName == WebParamUsageType.isConstantValue)
+                    reasons.Add(new InvalidReason(this, "levelName is empty", BreakLevel.CannotExecuteComponent, "levelName"));
+                else if (Usage_Input_levelName == WebParamUsageType.isPropertyValue)
+                    reasons.Add(new InvalidReason(this, "levelName must be filled in", BreakLevel.CannotRunStatus, "levelName"));
+            }
+                        
+            #endregion
+                        
+            return reasons.GetInvalidReasons();
+        }
+
+        public override void WriteToStream(LogicBase.Framework.ObjectWriteStream stream)
+        {
+            base.WriteToStream(stream);
+            stream.AddValue("_serviceLevelAgreement", _serviceLevelAgreement);
+            stream.AddValue("_levelName", _levelName);
+            stream.AddValue("_resultName", _resultName);
+
+            stream.AddValue("_usage_Input_serviceLevelAgreement", _usage_Input_serviceLevelAgreement);
+            stream.AddValue("_usage_Input_levelName", _usage_Input_levelName);
+        }
+
+        public override void ReadFromStream(LogicBase.Framework.ObjectReadStream stream)
+        {
+            base.ReadFromStream(stream);
+            _serviceLevelAgreement = (VariableOrValueDataType)stream.GetValue("_serviceLevelAgreement", typeof(VariableOrValueDataType));
+            _levelName = (VariableOrValueDataType)stream.GetValue("_levelName", typeof(VariableOrValueDataType));
+            
+            this._resultName = stream.GetString("_resultName");
+
+            if (stream.ContainsValue("_usage_Input_serviceLevelAgreement")) _usage_Input_serviceLevelAgreement = (WebParamUsageType)stream.GetValue("_usage_Input_serviceLevelAgreement", typeof(WebParamUsageType));
+            if (stream.ContainsValue("_usage_Input_levelName")) _usage_Input_levelName = (WebParamUsageType)stream.GetValue("_usage_Input_levelName", typeof(WebParamUsageType));
+        }
+
+        public override string[] GetConnectionPaths()
+        {
+            return new string[] { DonePath };
+        }
+
+        public override string Run(LogicBase.Core.Data.IData data)
+        {
+            try
+            {
+                SLA sla = (SLA)this.serviceLevelAgreement.GetValue(data);
+                string levelname = (string)this.levelName.GetValue(data);
+                               
+                string resultName = ResultVariableName;
+                data[resultName] = sla.GetComplianceForLevel(levelname);
+                
+                return DonePath;
+            }
+            catch (Exception e)
+            {
+                LogDebug(data, e.Message);
+                throw;
+            }
+        }
+
+        public LogicBase.Core.Data.DataDefinition[] GetAddedData(string path)
+        {
+            List<LogicBase.Core.Data.DataDefinition> list = new List<LogicBase.Core.Data.DataDefinition>();
+
+            if (ResultVariableName != null && ResultVariableName != "" && path == DonePath)
+                list.Add(new LogicBase.Core.Data.DataDefinition(this.ResultVariableName, typeof(SD.DataTypesCore.Data.Incident.SLACompliance), false));
+
+            return list.ToArray();
+        }
+    }
+}

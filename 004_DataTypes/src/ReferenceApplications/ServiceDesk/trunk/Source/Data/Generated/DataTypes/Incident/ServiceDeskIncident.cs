@@ -1,0 +1,104 @@
+using System;
+using System.Data.SqlClient;
+using System.Reflection;
+using LogicBase.Core.Messaging.Implementations;
+using LogicBase.Framework;
+using System.Data;
+using LogicBase.Core.Data;
+using LogicBase.Core;
+
+namespace Brareza.ServiceDesk.Data
+{
+	#region ServiceDeskIncident
+
+	[ Serializable ]
+	[ RelationalMappingTable( "ServiceDeskIncidentManagement" ) ]
+	[ CustomToString ] 
+	[ CustomEquals ]
+	public class ServiceDeskIncident :
+    SD.DataTypesCore.Data.Incident.BaseServiceDeskIncident
+	{
+		#region Fields
+
+		[ RelationalMappingField ]
+		private string _costCenter;
+
+		[ RelationalMappingField ]
+		private int _costCode;
+
+		#endregion
+
+		#region Methods
+
+		public override string ToString()
+		{
+			Type t = this.GetType();
+			if ( t.GetCustomAttributes( typeof( CustomToStringAttribute ), true ).Length > 0 )
+			{
+				string message = "Type: " + t.Name;
+				foreach ( PropertyInfo prop in t.GetProperties())
+				{
+					if ( prop.GetCustomAttributes( typeof( IncludeInToStringAttribute ), true ).Length > 0 )
+					{
+						message = message + System.Environment.NewLine + prop.Name + ": "+ prop.GetValue( this, null);
+					}
+				}
+				return message;
+			}
+			return base.ToString();
+		}
+		#endregion
+
+		#region Properties
+
+        [IncludeInToString]
+        [IncludeInEquals]
+        public string CostCenter
+        {
+            get { return _costCenter;}
+            set { _costCenter = value;}
+        }
+
+        [IncludeInToString]
+        [IncludeInEquals]
+        public int CostCode
+        {
+            get { return _costCode;}
+            set { _costCode = value;}
+        }
+
+		#endregion
+
+	} //End of Data Class.
+	#endregion
+
+	#region ServiceDeskIncidentDataHandler
+
+	public class ServiceDeskIncidentDataHandler : AbstractDataHandler
+	{
+		public override Type DataType
+		{
+			get
+			{
+				return typeof( ServiceDeskIncident );
+			}
+		}
+
+		public override object CreateNew( bool array )
+		{
+			if ( array )
+			{
+                return Array.CreateInstance(DataType, 0);
+			}
+			else
+				return Activator.CreateInstance( DataType );
+		}
+
+		protected override bool CanConvertFrom( Type t )
+		{
+			return false;
+		}
+	}
+	#endregion
+
+} // End of namespace

@@ -1,0 +1,7 @@
+namespace BRINENOR.WorkflowExtensions.FormBuilder
+{
+	public interface IClientValueProvider
+	{
+		void Init();
+	}
+}

@@ -1,0 +1,9 @@
+namespace BRINENOR.WorkflowExtensions.ProcessManager
+{
+	internal class RemoveProcessPermissionsComponent
+	{
+		public RemoveProcessPermissionsComponent()
+			: base() {
+		}
+	}
+}
