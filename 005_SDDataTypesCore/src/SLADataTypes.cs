@@ -366,7 +366,7 @@ namespace SD.DataTypesCore.Data.Incident
   public abstract class AbstractSLADataWithSLALevels : AbstractSLAData
   {
 
-    [RelationalMapingNonOwnedKeyRelationship("parent_sla_id", true, RelationshipUpdatePolicy.AlwaysUpdateIdentityFields)]
+    [RelationalMappingNonOwnedKeyRelationship("parent_sla_id", true, RelationshipUpdatePolicy.AlwaysUpdateIdentityFields)]
     [RelationalMappingFieldIndex("parent_sla_id", false)]
     protected SLAData[] slas = new SLAData[0];
 
@@ -618,6 +618,10 @@ namespace SD.DataTypesCore.Data.Incident
             SetWorkStartedDate(DateTime.Now);
           }
           status = SLALevelStatus.Current;
+        }
+        else if (status == SLALevelStatus.Current)
+        {
+          status = SLALevelStatus.Started;
         }
         MarkDirty();
       }
