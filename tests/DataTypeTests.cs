@@ -17,6 +17,7 @@ namespace ServiceDesk.Tests
       typeof(EmployeeInformation).Assembly,
       typeof(ServiceDeskIncident).Assembly,
       typeof(SD.DataTypesCore.Data.Incident.SLA).Assembly,
+      typeof(SD.Components.SLAComponents.BaseSLAComponent).Assembly,
     };
 
     public static IEnumerable<object[]> Handlers()

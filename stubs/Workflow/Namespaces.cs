@@ -8,3 +8,5 @@ namespace LogicBase.Core.Data.Sql { internal static class NamespaceMarker { } }
 namespace LogicBase.Core.Messaging { internal static class NamespaceMarker { } }
 namespace Alvovio.SymQ { internal static class NamespaceMarker { } }
 namespace Alvovio.ProcessManager.WebServiceProxies { internal static class NamespaceMarker { } }
+namespace LogicBase.Core.Util { internal static class NamespaceMarker { } }
+namespace Alvovio.Workflow.Core { internal static class NamespaceMarker { } }

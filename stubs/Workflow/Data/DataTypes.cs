@@ -18,7 +18,13 @@ namespace LogicBase.Core.Data.DataTypes
       ticks = span.Ticks;
     }
 
-    public long Ticks { get { return ticks; } set { ticks = value; } }
+    /// <summary>The span as text (d.hh:mm:ss), as XmlSerializer writes and reads it.</summary>
+    [System.Xml.Serialization.XmlText]
+    public string Value
+    {
+      get { return ToTimeSpan().ToString(); }
+      set { ticks = System.TimeSpan.Parse(value).Ticks; }
+    }
 
     public TimeSpan ToTimeSpan()
     {
@@ -87,8 +93,11 @@ namespace LogicBase.Core.Data.DataTypes
     public TimeSpanDataType TimeSpan { get { return timeSpan; } set { timeSpan = value; } }
     public bool SkipWeekends { get { return skipWeekends; } set { skipWeekends = value; } }
     public bool SkipHolidays { get { return skipHolidays; } set { skipHolidays = value; } }
+    [System.Xml.Serialization.XmlIgnore]
     public bool AllowEndTimeToFallOutsideBusinessHours { get { return allowEndTimeToFallOutsideBusinessHours; } set { allowEndTimeToFallOutsideBusinessHours = value; } }
+    [System.Xml.Serialization.XmlIgnore]
     public BusinessTimeSpanConfigUsage BusinessTimeSpanConfigUsage { get { return usage; } set { usage = value; } }
+    [System.Xml.Serialization.XmlIgnore]
     public BusinessTimeSpanConfig BusinessTimeSpanConfig { get { return config; } set { config = value; } }
 
     private bool IsBusinessDay(DateTime day)
