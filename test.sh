@@ -1,8 +1,13 @@
 #!/usr/bin/env bash
-# Builds every project and runs the tests under Mono; ends with "N passed, N failed" alone on a line.
+# Builds every project, starts the web apps (serve.sh) and runs the tests under Mono;
+# ends with "N passed, N failed" alone on a line.
 set -uo pipefail
 cd "$(dirname "$0")"
 dotnet build ServiceDesk.sln -nologo -v q || exit 1
+# the tests call the web apps: start them for the run
+export WORKFLOW_DATA=${WORKFLOW_DATA:-$(mktemp -d)}
+./serve.sh start
+trap './serve.sh stop' EXIT
 runner=$(find "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3" -name xunit.console.exe -path '*net472*' | head -n 1)
 out=$(mktemp)
 mono "$runner" tests/bin/Debug/ServiceDesk.Tests.dll -noshadow 2>&1 | tee "$out"
