@@ -6,7 +6,7 @@ set -euo pipefail
 root=$(cd "$(dirname "$0")" && pwd)
 PORT=${SERVICEDESK_PORT:-8089}
 FCGI_PORT=$((PORT + 1000))
-run=/tmp/servicedesk-serve
+run=/tmp/servicedesk-serve-$PORT
 # url path : app folder (each holds its .asmx files, web.config and bin/)
 apps="/ServiceDesk:$root/stubs/ServiceDeskServer/,/DefaultServices:$root/002_DefaultServices/"
 
