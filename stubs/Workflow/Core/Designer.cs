@@ -58,7 +58,11 @@ namespace LogicBase.Core
 namespace LogicBase.Core.PropertySheets
 {
   [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
-  public class PropertyPageJoinAttribute : Attribute { public PropertyPageJoinAttribute(params object[] args) { } }
+  public class PropertyPageJoinAttribute : Attribute
+  {
+    public PropertyPageJoinAttribute(params object[] args) { }
+    public PropertyPageJoinAttribute(string page, string[] categories) { }
+  }
 
   [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
   public class PropertyIndexAttribute : Attribute { public PropertyIndexAttribute(params object[] args) { } }
@@ -67,7 +71,11 @@ namespace LogicBase.Core.PropertySheets
   public class PropertyEditorAttribute : Attribute { public PropertyEditorAttribute(params object[] args) { } }
 
   [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
-  public class PropertyPageOrderAttribute : Attribute { public PropertyPageOrderAttribute(params object[] args) { } }
+  public class PropertyPageOrderAttribute : Attribute
+  {
+    public PropertyPageOrderAttribute(params object[] args) { }
+    public PropertyPageOrderAttribute(string[] pages) { }
+  }
 }
 
 namespace LogicBase.Core.Utilities.PropertySheets
