@@ -48,6 +48,17 @@ CONF
   fastcgi-mono-server4 /applications="$apps" /socket=tcp:127.0.0.1:$FCGI_PORT > "$run/fastcgi.log" 2>&1 &
   echo $! > "$run/fcgi.pid"
   nginx -c "$run/nginx.conf"
+  # wait until each service answers (the first call compiles it)
+  for pair in ${apps//,/ }; do
+    for asmx in "${pair#*:}"*.asmx; do
+      [ -e "$asmx" ] || continue
+      url="http://127.0.0.1:$PORT${pair%%:*}/$(basename "$asmx")?wsdl"
+      for i in $(seq 1 120); do
+        curl -sf -o /dev/null -m 60 "$url" && break
+        sleep 1
+      done
+    done
+  done
   echo "serving on http://127.0.0.1:$PORT/ (data: $WORKFLOW_DATA)"
 }
 
