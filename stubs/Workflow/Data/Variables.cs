@@ -21,6 +21,15 @@ namespace LogicBase.Core.Data
   {
     private readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
+    public OrchestrationData()
+    {
+    }
+
+    /// <summary>As the host makes the data of a workflow it starts; the flags only tell the host how it keeps it.</summary>
+    public OrchestrationData(bool persisted, bool tracked)
+    {
+    }
+
     /// <summary>A variable that was never set reads as null.</summary>
     public object this[string name]
     {

@@ -43,14 +43,12 @@ namespace LogicBase.Core.Models.Workflow
     public Exception Error { get; set; }
   }
 
-  public class WorkflowExecutionEngine : AbstractExecutionEngine
+  public partial class WorkflowExecutionEngine : AbstractExecutionEngine
   {
     /// <summary>Runs the model <paramref name="name"/> from the model folder on <paramref name="data"/>; answers its tracking id.</summary>
     public string Start(IData data, string name)
     {
-      string trackingId = Guid.NewGuid().ToString();
-      RunModel(System.IO.Path.Combine(WorkflowSettings.ModelFolder, name + ".xml"), data);
-      return trackingId;
+      return StartAndReturnAllIDs(data, name).WorkflowTrackingID;
     }
 
     /// <summary>Runs a model file on <paramref name="data"/>, stopping at the first component that is invalid or throws.</summary>

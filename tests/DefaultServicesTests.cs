@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Xml;
+using Xunit;
+
+namespace ServiceDesk.Tests
+{
+  /// <summary>The web services of 002_DefaultServices, called over SOAP as served by serve.sh (test.sh starts them).</summary>
+  public class DefaultServicesTests
+  {
+    private static string Url(string service)
+    {
+      return "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("SERVICEDESK_PORT") ?? "8089") + "/DefaultServices/" + service + ".asmx";
+    }
+
+    /// <summary>Calls a web method and answers its result element (null where it answers nothing).</summary>
+    private static XmlElement Call(string service, string method, string parameters)
+    {
+      HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url(service));
+      request.Method = "POST";
+      request.ContentType = "text/xml; charset=utf-8";
+      request.Headers.Add("SOAPAction", "\"www.workflow.example/" + method + "\"");
+      byte[] body = Encoding.UTF8.GetBytes("<?xml version=\"1.0\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body><"
+        + method + " xmlns=\"www.workflow.example\">" + parameters + "</" + method + "></soap:Body></soap:Envelope>");
+      using (Stream s = request.GetRequestStream()) s.Write(body, 0, body.Length);
+      XmlDocument answer = new XmlDocument();
+      using (WebResponse response = request.GetResponse()) answer.Load(response.GetResponseStream());
+      XmlNamespaceManager ns = new XmlNamespaceManager(answer.NameTable);
+      ns.AddNamespace("w", "www.workflow.example");
+      return (XmlElement)answer.SelectSingleNode("//w:" + method + "Result", ns);
+    }
+
+    private static XmlElement TrackStatus(string id)
+    {
+      return Call("MyService", "TrackStatus", "<workflowTrackingId>" + id + "</workflowTrackingId>");
+    }
+
+    [Fact]
+    public void ExecuteRunsThePrimaryModel_AndTrackStatusAnswersItsStatus()
+    {
+      string id = Call("MyService", "Execute", "").InnerText;
+
+      XmlElement status = TrackStatus(id);
+      Assert.Equal(id, status["WorkflowTrackingId"].InnerText);
+      Assert.Equal("Completed", status["Status"].InnerText);
+      Assert.Null(TrackStatus(Guid.NewGuid().ToString()));
+    }
+
+    [Fact]
+    public void GetAutoInvokeTarget_NamesTheTimeoutCheckOfThisApp()
+    {
+      XmlElement target = Call("AutoInvokeDelegateService", "GetAutoInvokeTarget", "");
+
+      Assert.Equal(Url("WorkflowManagementService"), target["Url"].InnerText);
+      Assert.Equal("CheckTimeoutsAndEscalations", target["MethodName"].InnerText);
+      Assert.Equal("true", Call("WorkflowManagementService", target["MethodName"].InnerText, "").InnerText);
+    }
+  }
+}
