@@ -12,9 +12,14 @@ namespace Example
   {
     public static int Main(string[] args)
     {
+      if (args.Length == 1 && args[0] == "--form")
+      {
+        Console.WriteLine(FormExample.Render());
+        return 0;
+      }
       if (args.Length != 1)
       {
-        Console.Error.WriteLine("usage: mono example.exe <model file>");
+        Console.Error.WriteLine("usage: mono example.exe <model file> | --form");
         return 2;
       }
       OrchestrationData data = new OrchestrationData();

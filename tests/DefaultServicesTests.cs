@@ -57,5 +57,18 @@ namespace ServiceDesk.Tests
       Assert.Equal("CheckTimeoutsAndEscalations", target["MethodName"].InnerText);
       Assert.Equal("true", Call("WorkflowManagementService", target["MethodName"].InnerText, "").InnerText);
     }
+
+    [Fact]
+    public void TheFormExampleRendersItsControlPlacedSizedAndStyled()
+    {
+      string html = Example.FormExample.Render();
+
+      Assert.Contains("<span id=\"s1\" style=\"position:absolute;left:10px;top:20px;\">", html);
+      Assert.Contains("id=\"l1b\" class=\"fb_notebox\"", html);
+      Assert.Contains("onchange=\"l1bchg()\"", html);
+      // size and overflow from the component; its default style where the theme sets none (the theme's own comes by the class)
+      Assert.Contains("style=\"height:24px;width:200px;overflow:hidden;border:1px solid gray;\"", html);
+      Assert.DoesNotContain("navy", html);
+    }
   }
 }

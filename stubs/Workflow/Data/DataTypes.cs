@@ -144,6 +144,8 @@ namespace LogicBase.Core.Data.DataTypes
     public string MimeType { get; set; }
     public byte[] FileBytes { get; set; }
 
+    public byte[] Contents { get { return FileBytes; } }
+
     public override string ToString()
     {
       return FileName;
