@@ -52,13 +52,23 @@ namespace LogicBase.Core
   public class AlvovioPublisherAttribute : Attribute { public AlvovioPublisherAttribute(params object[] args) { } }
 
   [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
-  public class SetupEnsembleAttribute : Attribute { public SetupEnsembleAttribute(params object[] args) { } }
+  public class SetupEnsembleAttribute : Attribute
+  {
+    public SetupEnsembleAttribute(params object[] args) { }
+
+    /// <summary>Readies the host's link to the Process Manager; the stand-in's Process Manager is in process (stubs/Workflow/ProcessManager/).</summary>
+    public static void DoSetup() { }
+  }
 }
 
 namespace LogicBase.Core.PropertySheets
 {
   [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
-  public class PropertyPageJoinAttribute : Attribute { public PropertyPageJoinAttribute(params object[] args) { } }
+  public class PropertyPageJoinAttribute : Attribute
+  {
+    public PropertyPageJoinAttribute(params object[] args) { }
+    public PropertyPageJoinAttribute(string page, string[] categories) { }
+  }
 
   [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
   public class PropertyIndexAttribute : Attribute { public PropertyIndexAttribute(params object[] args) { } }
@@ -67,7 +77,11 @@ namespace LogicBase.Core.PropertySheets
   public class PropertyEditorAttribute : Attribute { public PropertyEditorAttribute(params object[] args) { } }
 
   [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
-  public class PropertyPageOrderAttribute : Attribute { public PropertyPageOrderAttribute(params object[] args) { } }
+  public class PropertyPageOrderAttribute : Attribute
+  {
+    public PropertyPageOrderAttribute(params object[] args) { }
+    public PropertyPageOrderAttribute(string[] pages) { }
+  }
 }
 
 namespace LogicBase.Core.Utilities.PropertySheets
@@ -77,6 +91,9 @@ namespace LogicBase.Core.Utilities.PropertySheets
 
   [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
   public class BoolConditionalHideAttribute : Attribute { public BoolConditionalHideAttribute(params object[] args) { } }
+
+  /// <summary>How the designer hides a property by a bool property (the names the files use).</summary>
+  public enum BoolConditionalHideType { Hide, FALSE, HideByFalse, Negation, HIDE_IS_FALSE, NotTrueAny, HideIfPropertyIsFalse, BecomesHidden, ShowOnFalseValue, ShowOnTrueValue }
 
   /// <summary>The designer's editor that shows an enum as radio buttons.</summary>
   public class RadioButtonGroup { }

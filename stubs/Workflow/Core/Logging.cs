@@ -47,6 +47,12 @@ namespace LogicBase.Core.ExecutionEngine
       return context;
     }
 
+    /// <summary>The top-level context of the workflow that runs on this thread (the engine sets it).</summary>
+    public static TLExecutionContext GetTopLevelContextFromThread()
+    {
+      return (TLExecutionContext)GetContextFromThread();
+    }
+
     public static void SetContextOnThread(object value)
     {
       context = value;

@@ -111,21 +111,32 @@ namespace LogicBase.Core.Data.DataTypes
 
     public bool IsVariable { get { return !string.IsNullOrEmpty(variableName); } }
 
+    /// <summary>A date input with no variable and no constant: the date that DateCalculationTimeSpan ends at, counted from now.</summary>
+    public bool CalculateDate { get; set; }
+    public BusinessTimeSpan DateCalculationTimeSpan { get; set; }
+
     public bool IsFilledIn()
     {
-      if (IsVariable) return true;
+      if (IsVariable || CalculateDate) return true;
       return defaultValue != null && !(defaultValue is string && ((string)defaultValue).Length == 0);
     }
 
     public object GetValue(IData data)
     {
       object value = IsVariable ? data[variableName] : defaultValue;
+      if (!IsVariable && defaultValue == null && CalculateDate) value = DateCalculationTimeSpan.ProcessDateTimeFrom(DateTime.Now);
       return ConvertTo(value, dataType);
     }
 
     public T GetValue<T>(IData data)
     {
       return (T)ConvertTo(GetValue(data), typeof(T));
+    }
+
+    public string GetString(IData data)
+    {
+      object value = GetValue(data);
+      return value == null ? null : value.ToString();
     }
 
     internal static object ConvertTo(object value, Type type)

@@ -59,7 +59,7 @@ namespace LogicBase.Core.Models.Workflow
       XmlDocument doc = new XmlDocument();
       doc.Load(file);
       List<ComponentRun> runs = new List<ComponentRun>();
-      SetContextOnThread(data);
+      SetContextOnThread(new TLExecutionContext(data, doc.DocumentElement.GetAttribute("name")));
       try
       {
         foreach (XmlNode node in doc.DocumentElement.ChildNodes)

@@ -52,6 +52,7 @@ namespace LogicBase.Core.Ensemble.UserMan
   {
     public string GroupID { get; set; }
     public string Name { get; set; }
+    public string GroupName { get; set; }
 
     public override string ToString()
     {

@@ -75,7 +75,18 @@ namespace LogicBase.Framework
       return (T)GetValue(name);
     }
 
-    public string GetString(string name) { return (string)GetValue(name); }
+    /// <summary>The value, or <paramref name="defaultValue"/> where the stream has none of that name.</summary>
+    public T GetValue<T>(string name, T defaultValue)
+    {
+      return ContainsValue(name) ? GetValue<T>(name) : defaultValue;
+    }
+
+    /// <summary>The value as text (an enum written reads back as its name).</summary>
+    public string GetString(string name)
+    {
+      object value = GetValue(name);
+      return value == null ? null : value.ToString();
+    }
     public bool GetBoolean(string name) { return Convert.ToBoolean(GetValue(name)); }
     public int GetInt(string name) { return Convert.ToInt32(GetValue(name)); }
   }

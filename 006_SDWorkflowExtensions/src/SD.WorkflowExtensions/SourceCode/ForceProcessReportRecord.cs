@@ -19,6 +19,7 @@ using LogicBase.Core.Utilities.PropertySheets;
 using LogicBase.Ensemble.Core;
 using LogicBase.Framework;
 using LogicBase.Framework.Utilities;
+using BRINENOR.WorkflowExtensions.ProcessManager;
 
 namespace SD.WorkflowExtensions.ProcessManager
 {
