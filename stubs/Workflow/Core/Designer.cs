@@ -52,7 +52,13 @@ namespace LogicBase.Core
   public class AlvovioPublisherAttribute : Attribute { public AlvovioPublisherAttribute(params object[] args) { } }
 
   [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
-  public class SetupEnsembleAttribute : Attribute { public SetupEnsembleAttribute(params object[] args) { } }
+  public class SetupEnsembleAttribute : Attribute
+  {
+    public SetupEnsembleAttribute(params object[] args) { }
+
+    /// <summary>Readies the host's link to the Process Manager; the stand-in's Process Manager is in process (stubs/Workflow/ProcessManager/).</summary>
+    public static void DoSetup() { }
+  }
 }
 
 namespace LogicBase.Core.PropertySheets
@@ -85,6 +91,9 @@ namespace LogicBase.Core.Utilities.PropertySheets
 
   [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
   public class BoolConditionalHideAttribute : Attribute { public BoolConditionalHideAttribute(params object[] args) { } }
+
+  /// <summary>How the designer hides a property by a bool property (the names the files use).</summary>
+  public enum BoolConditionalHideType { Hide, FALSE, HideByFalse, Negation, HIDE_IS_FALSE, NotTrueAny, HideIfPropertyIsFalse, BecomesHidden, ShowOnFalseValue, ShowOnTrueValue }
 
   /// <summary>The designer's editor that shows an enum as radio buttons.</summary>
   public class RadioButtonGroup { }
