@@ -148,5 +148,25 @@ namespace ServiceDesk.Tests
       Assert.IsType<ArgumentException>(Assert.Single(Host.Run(NewData(), string.Format(Regenerate, "pd-9"))).Error);
       Assert.Contains("Invalid session", Assert.Single(Host.Run(NewData(), Report(string.Empty).Replace("s-1", "s-9"))).Error.Message);
     }
+
+    [Fact]
+    public void TicketHistoryListsTheTicketsCommentsNewestFirst()
+    {
+      File.WriteAllText(Path.Combine(WorkflowSettings.DataFolder, "Helpdesk.xml"), "<helpdesk>"
+        + "<workitem><number>7</number><version>1</version><comment>Opened</comment></workitem>"
+        + "<workitem><number>8</number><version>1</version><comment>Other ticket</comment></workitem>"
+        + "<workitem><number>7</number><version>2</version><comment>Closed</comment></workitem></helpdesk>");
+      OrchestrationData data = new OrchestrationData();
+      string component = "<component type=\"Alvovio.Workflow.Components.ServiceDesk.GetTicketHistoryByIdComponent, SD.WorkflowExtensions\">"
+        + "<property name=\"TicketID\" value=\"7\"/><property name=\"Delimiter\" value=\";\"/><property name=\"Result\" value=\"History\"/></component>";
+
+      Host.RunOne(data, component);
+      Assert.Equal("Closed;Opened;", data["History"]);
+
+      // where the Helpdesk cannot answer, the component logs it and leaves an empty list
+      File.Delete(Path.Combine(WorkflowSettings.DataFolder, "Helpdesk.xml"));
+      Host.RunOne(data, component);
+      Assert.Empty((Array)data["History"]);
+    }
   }
 }

@@ -15,13 +15,15 @@ namespace Alvovio.Workflow.Core
   {
     public const string ReportMgmtWS = "ReportMgmtWS";
     public const string ReportMgmtWS7 = "ReportMgmtWS7";
+    public const string HelpdeskWS = "HelpdeskWS";
   }
 
   /// <summary>The Notification Server versions a component may need.</summary>
   public enum Version
   {
     Version60,
-    Version70
+    Version70,
+    ServiceDesk70MP5
   }
 
   /// <summary>Hides a component in the designer where that Notification Server version is not registered.</summary>
@@ -31,13 +33,19 @@ namespace Alvovio.Workflow.Core
     public HideIfNSVersionNotRegisteredAttribute(Version version) { }
   }
 
+  /// <summary>A single-path component that calls a web service on a Notification Server (see AbstractBrarezaComponent).</summary>
+  [Serializable]
+  public abstract class BaseBrarezaSinglePathWSComponent : AbstractBrarezaComponent
+  {
+  }
+
   /// <summary>
-  /// A single-path component that calls a web service on a Notification Server: the server's name
+  /// A single-path component that calls the Notification Server's web services: the server's name
   /// and whether to use HTTPS are its settings; GetWebService answers the proxy for a service,
   /// its URL on that server.
   /// </summary>
   [Serializable]
-  public abstract class BaseBrarezaSinglePathWSComponent : AbstractSinglePathProcessComponent
+  public abstract class AbstractBrarezaComponent : AbstractSinglePathProcessComponent
   {
     /// <summary>Where each service lives on a Notification Server.</summary>
     public const string ServicePath = "/brareza/asdk.ns/ReportManagementService.asmx";
@@ -66,6 +74,7 @@ namespace Alvovio.Workflow.Core
     protected object GetWebService(string name, IData data)
     {
       SoapHttpClientProtocol service;
+      if (name == Constants.HelpdeskWS) return new HelpdeskWS.WebService();
       if (name == Constants.ReportMgmtWS) service = new ReportMgmtWS.ReportManagementService();
       else if (name == Constants.ReportMgmtWS7) service = new ReportMgmtWS7.ReportManagementService();
       else throw new ArgumentException("No web service named " + name);
