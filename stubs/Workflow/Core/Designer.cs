@@ -27,6 +27,12 @@ namespace LogicBase.Core
       CanBeNull = canBeNull;
     }
 
+    /// <summary>The designer's form: whether the property is read (input) or added (output).</summary>
+    public VariableTypeAttribute(Type type, bool isInput, bool isOutput, bool isArray = false)
+      : this(type, isArray, false)
+    {
+    }
+
     public Type Type { get; private set; }
     public bool IsArray { get; private set; }
     public bool CanBeNull { get; private set; }
@@ -58,7 +64,11 @@ namespace LogicBase.Core
 namespace LogicBase.Core.PropertySheets
 {
   [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
-  public class PropertyPageJoinAttribute : Attribute { public PropertyPageJoinAttribute(params object[] args) { } }
+  public class PropertyPageJoinAttribute : Attribute
+  {
+    public PropertyPageJoinAttribute(params object[] args) { }
+    public PropertyPageJoinAttribute(string page, string[] categories) { }
+  }
 
   [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
   public class PropertyIndexAttribute : Attribute { public PropertyIndexAttribute(params object[] args) { } }
@@ -67,7 +77,11 @@ namespace LogicBase.Core.PropertySheets
   public class PropertyEditorAttribute : Attribute { public PropertyEditorAttribute(params object[] args) { } }
 
   [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
-  public class PropertyPageOrderAttribute : Attribute { public PropertyPageOrderAttribute(params object[] args) { } }
+  public class PropertyPageOrderAttribute : Attribute
+  {
+    public PropertyPageOrderAttribute(params object[] args) { }
+    public PropertyPageOrderAttribute(string[] pages) { }
+  }
 }
 
 namespace LogicBase.Core.Utilities.PropertySheets
@@ -77,6 +91,9 @@ namespace LogicBase.Core.Utilities.PropertySheets
 
   [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
   public class BoolConditionalHideAttribute : Attribute { public BoolConditionalHideAttribute(params object[] args) { } }
+
+  /// <summary>How the designer hides a property by a bool property (the names the files use).</summary>
+  public enum BoolConditionalHideType { Hide, FALSE, HideByFalse, Negation, HIDE_IS_FALSE, NotTrueAny, HideIfPropertyIsFalse }
 
   /// <summary>The designer's editor that shows an enum as radio buttons.</summary>
   public class RadioButtonGroup { }

@@ -47,6 +47,11 @@ namespace LogicBase.Core.Data
   [Serializable]
   public class DataDefinition
   {
+    public DataDefinition(string name, Type dataType)
+      : this(name, dataType, false)
+    {
+    }
+
     public DataDefinition(string name, Type dataType, bool isArray)
       : this(name, dataType, isArray, true)
     {

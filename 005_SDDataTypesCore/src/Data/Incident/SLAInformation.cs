@@ -24,6 +24,7 @@ namespace SD.DataTypesCore.Data.Incident
         NotStarted,
         Started,
         Current,
-        Satisfied
+        Satisfied,
+        Completed
     }
 }

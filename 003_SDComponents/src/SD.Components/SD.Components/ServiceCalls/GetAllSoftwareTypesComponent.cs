@@ -15,6 +15,7 @@ using LogicBase.Core.Licensing.New.Attributes;
 using LogicBase.Components.Default.Security;
 
 using LogicBase.Core.Data;
+using LogicBase.Core.Data.TypeEditors;
 using LogicBase.Core.Utilities;
 namespace SD.Components.ServiceCalls
 {

@@ -16,6 +16,7 @@ using LogicBase.Components.Default.Security;
 
 using LogicBase.Core.Ensemble.ReportingStorageGateway;
 using LogicBase.Core.Data;
+using LogicBase.Core.Data.TypeEditors;
 using LogicBase.Core.Utilities;
 namespace SD.Components.ServiceCalls
 {

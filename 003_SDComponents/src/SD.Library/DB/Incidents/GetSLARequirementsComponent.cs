@@ -10,6 +10,7 @@ using LogicBase.Core.Data.DataTypes;
 using LogicBase.Core.Licensing.New.Attributes;
 using LogicBase.Core.Utilities;
 using LogicBase.Core.Utilities.PropertySheets;
+using LogicBase.Core.PropertySheets;
 using LogicBase.Framework;
 using SD.Components.ServiceDeskDataServices;
 using SD.DataTypesCore.Data.Incident;
@@ -241,7 +242,7 @@ namespace SD.Components.DB
 					securityToken = (ProxySecurityToken)_securityToken.GetValue(data);
 				}
 
-				ServiceDeskDataServices proxy = (ServiceDeskDataServices)ProxyFactory.GetProxy(typeof(ServiceDeskDataServices), securityToken);
+				ServiceDeskDataServices.ServiceDeskDataServices proxy = (ServiceDeskDataServices.ServiceDeskDataServices)ProxyFactory.GetProxy(typeof(ServiceDeskDataServices.ServiceDeskDataServices), securityToken);
 				proxy.Url = Url_Computed;
 				proxy.Timeout = Timeout_Computed;
 

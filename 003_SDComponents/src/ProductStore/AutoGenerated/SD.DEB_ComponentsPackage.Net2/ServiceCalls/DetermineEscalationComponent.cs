@@ -30,7 +30,7 @@ namespace SD.Components.ServiceCalls
 		#region ctor
 		public DetermineEscalationComponent(): base()
 		{
-			if (LogicBase.Core.Utilities.DesignMode.IsInDesignMode)
+			if (LogicBase.Core.DesignMode.IsInDesignMode)
 			{
 				Url.DefaultValue = "http://203.0.113.191/SD.RoutingRules/Routing.asmx";
 			}

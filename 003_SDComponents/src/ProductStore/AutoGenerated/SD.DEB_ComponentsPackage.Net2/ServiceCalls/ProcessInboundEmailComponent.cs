@@ -31,7 +31,7 @@ namespace SD.Components.ServiceCalls
 		#region ctor
 		public ProcessInboundEmailComponent(): base()
 		{
-			if (LogicBase.Core.Utilities.DesignMode.IsInDesignMode)
+			if (LogicBase.Core.DesignMode.IsInDesignMode)
 			{
 				
 			}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using LogicBase.Core;
+using LogicBase.Core.Data;
 using LogicBase.Framework;
 using System.ComponentModel;
 using LogicBase.Core.Data.DataTypes;
@@ -205,7 +206,7 @@ namespace SD.Components.ServiceCalls
                 #endregion
 
 				// make the call
-				ServiceDeskDataServices svc = (ServiceDeskDataServices)ProxyFactory.GetProxy(typeof(ServiceDeskDataServices), (LogicBase.Core.Security.IProxySecurityProvider)proxySecurityToken);
+				ServiceDeskDataServices.ServiceDeskDataServices svc = (ServiceDeskDataServices.ServiceDeskDataServices)ProxyFactory.GetProxy(typeof(ServiceDeskDataServices.ServiceDeskDataServices), (LogicBase.Core.Security.IProxySecurityProvider)proxySecurityToken);
 
                 
                 svc.Url = url;

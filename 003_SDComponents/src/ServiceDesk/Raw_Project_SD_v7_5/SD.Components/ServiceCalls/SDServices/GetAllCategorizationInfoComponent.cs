@@ -147,7 +147,7 @@ namespace SD.Components.ServiceCalls
                 proxy.Timeout = timeout;
 
 
-                String[] results = proxy.GetAllSystemTypes();
+                String[] results = proxy.GetAllCategorizationInfo();
 
                 if (results != null)
                 {
