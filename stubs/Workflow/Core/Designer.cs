@@ -27,6 +27,12 @@ namespace LogicBase.Core
       CanBeNull = canBeNull;
     }
 
+    /// <summary>The designer's form: whether the property is read (input) or added (output).</summary>
+    public VariableTypeAttribute(Type type, bool isInput, bool isOutput, bool isArray = false)
+      : this(type, isArray, false)
+    {
+    }
+
     public Type Type { get; private set; }
     public bool IsArray { get; private set; }
     public bool CanBeNull { get; private set; }
