@@ -22,6 +22,7 @@ namespace ServiceDesk.Tests
         + "<user><UserID>u-bob</UserID><PrimaryEmail>bob@example.com</PrimaryEmail></user>"
         + "<user><UserID>u-carol</UserID><PrimaryEmail>carol@example.com</PrimaryEmail></user>"
         + "<group><GroupID>g-support</GroupID><GroupName>Support</GroupName></group>"
+        + "<permission><PermissionID>p-reports</PermissionID><Name>ServiceDesk.Reports</Name></permission>"
         + "<relationshipType><RelationShipTypeId>r-manager</RelationShipTypeId><Name>Manager</Name></relationshipType>"
         + "<link><From>u-bob</From><To>u-carol</To><RelationshipTypeID>r-manager</RelationshipTypeID></link>"
         + "<session><SessionID>s-1</SessionID></session>"
@@ -167,6 +168,22 @@ namespace ServiceDesk.Tests
       File.Delete(Path.Combine(WorkflowSettings.DataFolder, "Helpdesk.xml"));
       Host.RunOne(data, component);
       Assert.Empty((Array)data["History"]);
+    }
+
+    [Fact]
+    public void PermissionsAddedToAGroupAreStoredOrTheCallFails()
+    {
+      OrchestrationData data = new OrchestrationData();
+      data["Perms"] = new[] { "ServiceDesk.Reports" };
+      string component = "<component type=\"SD.Components.ServiceCalls.AddPermissionsToGroupComponent, SD.Components\">"
+        + "<property name=\"SessionID\" value=\"s-1\"/><property name=\"TargetGroupName\" value=\"{0}\"/>"
+        + "<property name=\"PermissionsToAdd\" variable=\"Perms\"/></component>";
+
+      Host.RunOne(data, string.Format(component, "Support"));
+      Assert.Contains(new LogicBase.Core.Ensemble.UserMan.Userman().GetGroupPermissions(Session, "Support"), p => p.Name == "ServiceDesk.Reports");
+
+      var runs = Host.Run(data, string.Format(component, "Nobody"));
+      Assert.StartsWith("Failed invoking Userman", runs[0].Error.Message);
     }
   }
 }

@@ -55,6 +55,7 @@ namespace ServiceDesk.Tests
     [InlineData("GetAssetsinCollectionComponent", "<property name='CollectionName' value='Servers'/>", "A-2|!A-1")]
     [InlineData("GetAssetDetailsFromCMDB", "<property name='AssetID' value='A-2'/>", "<ManufacturerName>HP</ManufacturerName>|<AssociatedBusinessService>Payroll<")]
     [InlineData("SearchAssetsByName", "<property name='AssetName' value='server'/>", "A-2|!A-1")]
+    [InlineData("GetAssetsForLocation", "<property name='LocationID' value='LOC-2'/>", "A-2|!A-1")]
     [InlineData("GetAssetsForOwnerComponent", "<property name='UserName' value='bob'/>", "A-2|!A-1")]
     [InlineData("GetLocationForUsersComponent", "<property name='LocationID' value='LOC-1'/>", "U-1|U-3|!U-2")]
     [InlineData("GetDepartmentforUserComponent", "<property name='UserID' value='U-2'/>", "<Name>Finance</Name>")]

@@ -100,6 +100,12 @@ namespace ServiceDeskServer
     public string[] GetAllCollections() { return Select("collections", All, r => r.GetAttribute("name")); }
 
     [WebMethod]
+    public ReportProcessReference[] GetAllAssetsforLocation(string locationId)
+    {
+      return Select("assets", r => r.GetAttribute("location") == locationId, r => Reference(r, "Asset"));
+    }
+
+    [WebMethod]
     public ReportProcessReference[] GetAssetsinCollection(string collectionName)
     {
       XmlElement collection = DataFile.Find("collections", "name", collectionName);

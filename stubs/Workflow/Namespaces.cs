@@ -10,3 +10,4 @@ namespace Alvovio.SymQ { internal static class NamespaceMarker { } }
 namespace Alvovio.ProcessManager.WebServiceProxies { internal static class NamespaceMarker { } }
 namespace LogicBase.Core.Util { internal static class NamespaceMarker { } }
 namespace Alvovio.Workflow.Core { internal static class NamespaceMarker { } }
+namespace LogicBase.Components.Ensemble.Groups { internal static class NamespaceMarker { } }

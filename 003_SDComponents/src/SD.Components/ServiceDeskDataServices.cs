@@ -103,6 +103,14 @@ namespace SD.Components.ServiceDeskDataServices {
         }
         
         /// <remarks/>
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("www.transparentlogic.com/GetAllAssetsforLocation", RequestNamespace="www.transparentlogic.com", ResponseNamespace="www.transparentlogic.com", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public LogicBase.Core.Ensemble.ReportingStorageGateway.ReportProcessReference[] GetAllAssetsforLocation(string locationId) {
+            object[] results = this.Invoke("GetAllAssetsforLocation", new object[] {
+                        locationId});
+            return ((LogicBase.Core.Ensemble.ReportingStorageGateway.ReportProcessReference[])(results[0]));
+        }
+        
+        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("www.transparentlogic.com/GetAssetsinCollection", RequestNamespace="www.transparentlogic.com", ResponseNamespace="www.transparentlogic.com", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public LogicBase.Core.Ensemble.ReportingStorageGateway.ReportProcessReference[] GetAssetsinCollection(string collectionName) {
             object[] results = this.Invoke("GetAssetsinCollection", new object[] {
