@@ -85,7 +85,7 @@ namespace LogicBase.Core
       }
     }
 
-    public bool IsValid(bool recheck)
+    public bool IsValid(bool recheck = true)
     {
       if (recheck || invalidReasons == null)
       {

@@ -67,7 +67,7 @@ namespace LogicBase.Core.PropertySheets
   public class PropertyEditorAttribute : Attribute { public PropertyEditorAttribute(params object[] args) { } }
 
   [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
-  public class PropertyPageOrderAttribute : Attribute { public PropertyPageOrderAttribute(params object[] args) { } }
+  public class PropertyPageOrderAttribute : Attribute { public PropertyPageOrderAttribute(params object[] args) { } public PropertyPageOrderAttribute(string[] pages) { } }
 }
 
 namespace LogicBase.Core.Utilities.PropertySheets

@@ -116,12 +116,6 @@ namespace LogicBase.Core.Messaging.Implementations
     public RelationshipUpdatePolicy Policy { get; private set; }
   }
 
-  /// <summary>Keeps a field's value in one text column, as XmlSerializer writes it.</summary>
-  public class RelationalMappingXmlSerializedFieldConverter { }
-
-  /// <summary>Keeps a storable value (a business time span ...) in one text column.</summary>
-  public class RelationalMappingIStorableFieldConverter { }
-
   /// <summary>
   /// A data type that the relational mapper exchange keeps in its table: an id, a dirty flag,
   /// the hook before it is saved, and validation.
@@ -132,12 +126,22 @@ namespace LogicBase.Core.Messaging.Implementations
     private string id = Guid.NewGuid().ToString();
     [NonSerialized]
     private bool dirty = true;
+    [NonSerialized]
+    private bool newObject = true;
 
     [System.Xml.Serialization.XmlIgnore]
     public string Id { get { return id; } set { id = value; } }
 
     [System.Xml.Serialization.XmlIgnore]
     public bool IsDirty { get { return dirty; } }
+
+    /// <summary>The object's key in its table (its Id).</summary>
+    [System.Xml.Serialization.XmlIgnore]
+    public string PrimaryKeyID { get { return id; } set { id = value; } }
+
+    /// <summary>Whether the object was made here rather than read from or stored in the exchange.</summary>
+    [System.Xml.Serialization.XmlIgnore]
+    public bool NewObject { get { return newObject; } set { newObject = value; } }
 
     public void MarkDirty()
     {

@@ -77,7 +77,7 @@ namespace SD.Components.DB
             }
         }
 
-        [VariableTypeAttribute(typeof(SD.DataTypesCore.Change.ChangeRequestSearchResult), false, true),
+        [VariableTypeAttribute(typeof(ChangeRequestSearchResult), false, true),
         Category("output"), Editor(typeof(VariableTypeEditor), typeof(UITypeEditor))]
         public string ResultVariableName
         {
@@ -201,7 +201,7 @@ namespace SD.Components.DB
             List<DataDefinition> definitions = new List<DataDefinition>();
 
             if (!(ResultVariableName == null || ResultVariableName == string.Empty) && path == DonePath)
-                definitions.Add(new DataDefinition(ResultVariableName, typeof(SD.DataTypesCore.Change.ChangeRequestSearchResult), false));
+                definitions.Add(new DataDefinition(ResultVariableName, typeof(ChangeRequestSearchResult), false));
 
             return definitions.ToArray();
         }

@@ -7,6 +7,7 @@ using LogicBase.Framework;
 using LogicBase.Core.Licensing.New.Attributes;
 using LogicBase.Core.PropertySheets;
 using LogicBase.Core.Data.DataTypes;
+using DataTypes = LogicBase.Core.Data.DataTypes;
 using LogicBase.Core.Data;
 using LogicBase.Core.Messaging.Implementations;
 using LogicBase.Core.Messaging;

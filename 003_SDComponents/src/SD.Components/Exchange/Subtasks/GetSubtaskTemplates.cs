@@ -7,6 +7,7 @@ using System.Drawing.Design;
 
 using LogicBase.Core.Data;
 using LogicBase.Core.Data.DataTypes;
+using DataTypes = LogicBase.Core.Data.DataTypes;
 using LogicBase.Core.Data.TypeEditors;
 using LogicBase.Core.Licensing.New.Attributes;
 using LogicBase.Core.Messaging;

@@ -4,6 +4,7 @@ using System.ComponentModel;
 
 using LogicBase.Core.Data;
 using LogicBase.Core.Data.DataTypes;
+using DataTypes = LogicBase.Core.Data.DataTypes;
 using LogicBase.Core.Licensing.New.Attributes;
 using LogicBase.Core.Messaging;
 using LogicBase.Core.Settings;

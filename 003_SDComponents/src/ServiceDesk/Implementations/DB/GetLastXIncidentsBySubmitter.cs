@@ -10,6 +10,7 @@ using LogicBase.Core.Data.TypeEditors;
 using LogicBase.Core.Licensing.New.Attributes;
 using LogicBase.Core.Messaging;
 using LogicBase.Core.Messaging.Implementations;
+using LogicBase.Core.PropertySheets;
 using LogicBase.Framework;
 
 namespace SD.Components.DB 
