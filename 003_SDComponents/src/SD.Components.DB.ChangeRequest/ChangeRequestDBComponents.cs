@@ -15,7 +15,7 @@ namespace SD.Components.DB
             #region Query
 
             var where = new AndWhereSet(
-                new FieldWhereCondition("change_request_id",
+                new FieldWhereCondition("ServiceDeskChangeManagement_id",
                     LogicBase.Core.Messaging.MessageQueryAttributeQueryType.EqualTo,
                     changeRequestId)
                         );
@@ -231,7 +231,7 @@ namespace SD.Components.DB
             #region Query
 
             var where = new AndWhereSet(
-                new FieldWhereCondition("ticket_id",
+                new FieldWhereCondition("process_id",
                     LogicBase.Core.Messaging.MessageQueryAttributeQueryType.EqualTo,
                     ticketId)
                         );

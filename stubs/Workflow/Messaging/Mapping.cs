@@ -147,7 +147,9 @@ namespace LogicBase.Core.Messaging.Implementations
       if (!table.Columns.Contains(KeyColumn)) table.Columns.Add(KeyColumn, typeof(string));
       foreach (Column c in columns)
       {
-        if (!table.Columns.Contains(c.Name)) table.Columns.Add(c.Name, c.Converter != null ? typeof(string) : ColumnType(c.MemberType));
+        if (table.Columns.Contains(c.Name)) continue;
+        DataColumn column = table.Columns.Add(c.Name, c.Converter != null ? typeof(string) : ColumnType(c.MemberType));
+        if (column.DataType == typeof(DateTime)) column.DateTimeMode = DataSetDateTime.Unspecified;
       }
     }
 
