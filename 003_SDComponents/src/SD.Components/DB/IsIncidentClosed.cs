@@ -165,6 +165,7 @@ namespace SD.Components.DB
             base.WriteToStream(info);
             info.AddValue("_exchangeConnectionString", this._exchangeConnectionString);
             info.AddValue("incidentTrackingID", incidentTrackingID);
+            info.AddValue("closedCodeVariableName", closedCodeVariableName);
         }
 
         /// <summary>
@@ -175,6 +176,8 @@ namespace SD.Components.DB
             base.ReadFromStream(info);
             _exchangeConnectionString = (VariableOrValueDataType)info.GetValue("_exchangeConnectionString", typeof(VariableOrValueDataType));
             incidentTrackingID = (VariableOrValueDataType)info.GetValue("incidentTrackingID", typeof(VariableOrValueDataType));
+            if (info.ContainsValue("closedCodeVariableName"))
+                closedCodeVariableName = info.GetString("closedCodeVariableName");
         }
 
     }
