@@ -4,6 +4,9 @@ using LogicBase.Core.Data;
 using LogicBase.Core.Models.Workflow;
 using Xunit;
 
+// the tests share the host's data folder (one setting for the process): they run one at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ServiceDesk.Tests
 {
   /// <summary>Runs a model through the host's engine, as the example does.</summary>

@@ -99,7 +99,7 @@ namespace LogicBase.Core.Utilities.PropertySheets
   public class BoolConditionalHideAttribute : Attribute { public BoolConditionalHideAttribute(params object[] args) { } }
 
   /// <summary>How the designer hides a property by a bool property (the names the files use).</summary>
-  public enum BoolConditionalHideType { Hide, FALSE, HideByFalse, Negation, HIDE_IS_FALSE, NotTrueAny, HideIfPropertyIsFalse, BecomesHidden, ShowOnFalseValue, ShowOnTrueValue }
+  public enum BoolConditionalHideType { Hide, FALSE, HideByFalse, Negation, HIDE_IS_FALSE, NotTrueAny, HideIfPropertyIsFalse, BecomesHidden, ShowOnFalseValue, ShowOnTrueValue, Disable, IfFalse, True }
 
   /// <summary>The designer's editor that shows an enum as radio buttons.</summary>
   public class RadioButtonGroup { }

@@ -11,7 +11,6 @@ using System.Drawing.Design;
 using LogicBase.Framework;
 using LogicBase.Core.Exceptions;
 using LogicBase.Core.Licensing.New.Attributes;
-using SD.Components.DB.SD;
 using SD.Components.DB;
 using System.Data;
 using LogicBase.Core.Messaging.Implementations;
