@@ -11,3 +11,4 @@ namespace Alvovio.ProcessManager.WebServiceProxies { internal static class Names
 namespace LogicBase.Core.Util { internal static class NamespaceMarker { } }
 namespace Alvovio.Workflow.Core { internal static class NamespaceMarker { } }
 namespace LogicBase.Components.Ensemble.Groups { internal static class NamespaceMarker { } }
+namespace LogicBase.Components.Utility.Logging { internal static class NamespaceMarker { } }

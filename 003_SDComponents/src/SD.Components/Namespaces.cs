@@ -6,3 +6,4 @@ namespace SD.Components.Misc { internal static class NamespaceMarker { } }
 namespace SD.Components.Misc.Exceptions { internal static class NamespaceMarker { } }
 namespace Brareza.ServiceDesk.Incidents { internal static class NamespaceMarker { } }
 namespace Brareza.ServiceDesk.Incidents.WebDesk { internal static class NamespaceMarker { } }
+namespace SD.Data.Definitions { internal static class NamespaceMarker { } }

@@ -20,6 +20,13 @@ namespace LogicBase.Core
     {
     }
 
+    /// <summary>The type is the one another property of the component names.</summary>
+    public VariableTypeAttribute(string typeProperty, bool isArray)
+    {
+      TypeProperty = typeProperty;
+      IsArray = isArray;
+    }
+
     public VariableTypeAttribute(Type type, bool isArray, bool canBeNull)
     {
       Type = type;
@@ -34,6 +41,7 @@ namespace LogicBase.Core
     }
 
     public Type Type { get; private set; }
+    public string TypeProperty { get; private set; }
     public bool IsArray { get; private set; }
     public bool CanBeNull { get; private set; }
     public bool New { get; set; }
@@ -109,6 +117,9 @@ namespace LogicBase.Core.Data.TypeEditors
 {
   /// <summary>The designer's editor that picks a variable of the property's type.</summary>
   public class VariableTypeEditor : UITypeEditor { }
+
+  /// <summary>The designer's list of the data types to pick from.</summary>
+  public class TypeListTypeConverter : System.ComponentModel.TypeConverter { }
 }
 
 namespace LogicBase.Core.Licensing.New.Attributes

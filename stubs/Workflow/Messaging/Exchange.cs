@@ -36,6 +36,8 @@ namespace LogicBase.Core.Messaging
     bool Contains(string id);
     void Remove(string id);
     long GetCount(Type type);
+    Message Get(string id);
+    Message[] Get(ExchangeAttributeQuery[] queries, MessageQueryType queryType);
   }
 
   public static class MessageExchangeFactory
@@ -167,8 +169,8 @@ namespace LogicBase.Core.Messaging.Implementations
       {
         table = Table(MessageTable);
         if (!table.Columns.Contains("Message_id")) table.Columns.AddRange(new[] { new DataColumn("Message_id"), new DataColumn("type"), new DataColumn("payload") });
-        row = table.NewRow();
-        message.ID = Guid.NewGuid().ToString();
+        row = Find(table, "Message_id", message.ID) ?? table.NewRow();
+        message.ID = message.ID ?? Guid.NewGuid().ToString();
         StringWriter w = new StringWriter();
         new XmlSerializer(message.PayLoad.GetType()).Serialize(w, message.PayLoad);
         row["Message_id"] = message.ID;
@@ -220,6 +222,29 @@ namespace LogicBase.Core.Messaging.Implementations
       foreach (DataRow r in Table(MessageTable).Rows)
       {
         if (found.Count < maxCount && type.AssemblyQualifiedName == r["type"] as string) found.Add(ToMessage(r, MessageTable));
+      }
+      return found.ToArray();
+    }
+
+    /// <summary>The plain message of this id, or null.</summary>
+    public Message Get(string id)
+    {
+      DataRow r = Find(Table(MessageTable), "Message_id", id);
+      return r == null ? null : ToMessage(r, MessageTable);
+    }
+
+    /// <summary>
+    /// The plain messages, in the order they were put, whose attributes match all (or, MatchAny, any)
+    /// of the queries; a message's attribute is DataTypeOfPayload, its payload's type name.
+    /// </summary>
+    public Message[] Get(ExchangeAttributeQuery[] queries, MessageQueryType queryType)
+    {
+      List<Message> found = new List<Message>();
+      foreach (DataRow r in Table(MessageTable).Rows)
+      {
+        Message m = ToMessage(r, MessageTable);
+        Func<ExchangeAttributeQuery, bool> matches = q => q.Attribute.Name == "DataTypeOfPayload" && QueryComparer.Matches(m.PayLoad.GetType().FullName, q.QueryType, q.Attribute.Value);
+        if (queryType == MessageQueryType.MatchAny ? queries.Any(matches) : queries.All(matches)) found.Add(m);
       }
       return found.ToArray();
     }

@@ -24,6 +24,8 @@ namespace LogicBase.Core.Messaging
   public enum MessageQueryType
   {
     MatchAll, MatchAny,
+    /// <summary>All must match; the first messages in the order they were put.</summary>
+    FIRST_N_ByID,
     And = MatchAll, Equal = MatchAll, Like = MatchAny, Search = MatchAny
   }
 
@@ -44,6 +46,14 @@ namespace LogicBase.Core.Messaging
 
   public class ExchangeAttributeQuery
   {
+    public ExchangeAttributeQuery() { }
+
+    public ExchangeAttributeQuery(ExchangeAttribute attribute, MessageQueryAttributeQueryType queryType)
+    {
+      Attribute = attribute;
+      QueryType = queryType;
+    }
+
     public ExchangeAttribute Attribute { get; set; }
     public MessageQueryAttributeQueryType QueryType { get; set; }
   }
