@@ -191,6 +191,12 @@ namespace LogicBase.Core.Messaging.Implementations
   {
     private List<WhereCondition> conditions = new List<WhereCondition>();
 
+    /// <summary>One where set stands where a statement takes several.</summary>
+    public static implicit operator AbstractWhereSet[](AbstractWhereSet set)
+    {
+      return new[] { set };
+    }
+
     protected AbstractWhereSet(params WhereCondition[] conditions)
     {
       if (conditions != null) this.conditions.AddRange(conditions);

@@ -100,11 +100,11 @@ namespace SD.Components.DB
 
             //where
             SimpleSelectStatement incidentsByChangeQuery = new SimpleSelectStatement("ServiceDeskIncidentManagement",
-                new AbstractWhereSet[] { new AndWhereSet(new WhereCondition[] 
+                new AndWhereSet(new WhereCondition[] 
 					{       
                         new FieldWhereCondition("change_ticket_tracking_id",MessageQueryAttributeQueryType.Equal,changeProcessTrackingIDResolved)
 					}
-                 ) }
+                 )
                 ,
                 fields);
             

@@ -108,11 +108,11 @@ namespace SD.Components.DB
 
             //where       
             SimpleSelectStatement nws = new SimpleSelectStatement("ServiceDeskIncidentManagement",
-                new AbstractWhereSet[] { new AndWhereSet(new WhereCondition[] 
+                new AndWhereSet(new WhereCondition[] 
 					{       
                         new FieldWhereCondition("tracking_id",MessageQueryAttributeQueryType.Equal,incidentTrackingIDResolved)
 					}
-                 ) }
+                 )
                 ,
                 fields);
             

@@ -155,7 +155,7 @@ namespace SD.Components.DB
                 searchSet.WhereConditions.Add(condition);                   
             }
             itemsWhere.WhereConditions.Add(searchSet);
-            SimpleSelectStatement nws = new SimpleSelectStatement("ServiceDeskIncidentManagement",new AbstractWhereSet[] { itemsWhere },fields);
+            SimpleSelectStatement nws = new SimpleSelectStatement("ServiceDeskIncidentManagement",itemsWhere,fields);
             int resultLimit = 50;
             if (resultCountLimit!=null && resultCountLimit.IsFilledIn())
             {
