@@ -5,10 +5,7 @@ namespace LogicBase.Core.Routing.Data { internal static class NamespaceMarker { 
 namespace LogicBase.Core.Serialization { internal static class NamespaceMarker { } }
 namespace LogicBase.Core.PersistenceManagement { internal static class NamespaceMarker { } }
 namespace LogicBase.Core.Data.Sql { internal static class NamespaceMarker { } }
-namespace LogicBase.Core.Messaging { internal static class NamespaceMarker { } }
-namespace Alvovio.SymQ { internal static class NamespaceMarker { } }
 namespace Alvovio.ProcessManager.WebServiceProxies { internal static class NamespaceMarker { } }
 namespace LogicBase.Core.Util { internal static class NamespaceMarker { } }
-namespace Alvovio.Workflow.Core { internal static class NamespaceMarker { } }
 namespace LogicBase.Components.Ensemble.Groups { internal static class NamespaceMarker { } }
 namespace LogicBase.Components.Utility.Logging { internal static class NamespaceMarker { } }

@@ -4,9 +4,7 @@ namespace Alvovio.Workflow.Components { internal static class ExchangeNamespaceM
 namespace Alvovio.Workflow.Core.Activities { internal static class ExchangeNamespaceMarker { } }
 namespace Alvovio.Workflow.Core.Design { internal static class ExchangeNamespaceMarker { } }
 namespace LogicBase.Components { internal static class ExchangeNamespaceMarker { } }
-namespace LogicBase.Components.ActiveDirectory { internal static class ExchangeNamespaceMarker { } }
 namespace LogicBase.Components.Default { internal static class ExchangeNamespaceMarker { } }
-namespace LogicBase.Components.Email { internal static class ExchangeNamespaceMarker { } }
 namespace LogicBase.Core.Attributes { internal static class ExchangeNamespaceMarker { } }
 namespace LogicBase.Core.Components { internal static class ExchangeNamespaceMarker { } }
 namespace LogicBase.Core.Data.Builders.SimpleBuilders { internal static class ExchangeNamespaceMarker { } }
@@ -15,7 +13,6 @@ namespace LogicBase.Core.Integration.DirectoryBrowser { internal static class Ex
 namespace LogicBase.Core.Messaging.Delivery { internal static class ExchangeNamespaceMarker { } }
 namespace LogicBase.Core.Messaging.SemanticModels.DataModels { internal static class ExchangeNamespaceMarker { } }
 namespace LogicBase.Core.ResourceHandlers { internal static class ExchangeNamespaceMarker { } }
-namespace LogicBase.Core.Security { internal static class ExchangeNamespaceMarker { } }
 namespace LogicBase.Core.ServiceContextInformation.Data.Implementations { internal static class ExchangeNamespaceMarker { } }
 namespace LogicBase.Core.Settings { internal static class ExchangeNamespaceMarker { } }
 namespace LogicBase.Core.SplitApps.Registering { internal static class ExchangeNamespaceMarker { } }

@@ -14,11 +14,8 @@ namespace LogicBase.Core.Licensing { internal static class ProxiesNamespaceMarke
 namespace LogicBase.Core.Attributes.Security { internal static class ProxiesNamespaceMarker { } }
 namespace LogicBase.Core.Networking { internal static class ProxiesNamespaceMarker { } }
 namespace LogicBase.Core.Links { internal static class ProxiesNamespaceMarker { } }
-namespace LogicBase.Core.Exceptions { internal static class ProxiesNamespaceMarker { } }
 namespace LogicBase.Core.Data.DataTypes.CompositeValueTypes { internal static class ProxiesNamespaceMarker { } }
 namespace LogicBase.Core.Data.DataRules { internal static class ProxiesNamespaceMarker { } }
 namespace LogicBase.Components.LogicalCharts.Unidirectional { internal static class ProxiesNamespaceMarker { } }
-namespace LogicBase.Components.Email { internal static class ProxiesNamespaceMarker { } }
 namespace LogicBase.Core.DataConversions { internal static class ProxiesNamespaceMarker { } }
-namespace LogicBase.Components.ActiveDirectory { internal static class ProxiesNamespaceMarker { } }
 namespace LogicBase.Components.Email.Data { internal static class ProxiesNamespaceMarker { } }
