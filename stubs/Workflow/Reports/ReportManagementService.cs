@@ -30,23 +30,9 @@ namespace Alvovio.Workflow.Core.ReportMgmtWS
 
 namespace Alvovio.Workflow.Core.ReportMgmtWS7
 {
-  [WebServiceBinding(Name = "ReportManagementServiceSoap", Namespace = ReportManagementService.Namespace)]
-  public class ReportManagementService : SoapHttpClientProtocol
+  /// <summary>The 7.x service answers the same calls as the 6.x one.</summary>
+  [WebServiceBinding(Name = "ReportManagementServiceSoap", Namespace = ReportMgmtWS.ReportManagementService.Namespace)]
+  public class ReportManagementService : ReportMgmtWS.ReportManagementService
   {
-    public const string Namespace = "http://www.brareza.com/asdk/ns/";
-
-    [SoapDocumentMethod(Namespace + "RunReport", RequestNamespace = Namespace, ResponseNamespace = Namespace,
-      Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-    public XmlNode RunReport(string reportGuid)
-    {
-      return (XmlNode)Invoke("RunReport", new object[] { reportGuid })[0];
-    }
-
-    [SoapDocumentMethod(Namespace + "RunReportWithParameters", RequestNamespace = Namespace, ResponseNamespace = Namespace,
-      Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-    public XmlNode RunReportWithParameters(string reportGuid, string parameters)
-    {
-      return (XmlNode)Invoke("RunReportWithParameters", new object[] { reportGuid, parameters })[0];
-    }
   }
 }
