@@ -60,8 +60,6 @@ namespace ServiceDesk.Tests
       i.IncidentGrouping = grouping;
       i.CloseCode = tracking == "inc-1" ? "Fixed" : null;
       i.PrimaryKeyID = "id-" + tracking;
-      i.TaskID = "task-" + tracking;
-      i.ChangeTicketTrackingId = "";
       i.Priority = "High";
       i.Source = "Phone";
       return i;
@@ -90,6 +88,7 @@ namespace ServiceDesk.Tests
     [Theory]
     [InlineData(DB + "GetIncidentByTrackingID", "TrackingID=inc-2|ResultVariable=R", "Found", "<IncidentName>Mail slow<", "Printer")]
     [InlineData(DB + "SearchIncident", "SearchByName=true|SearchByProcessID=false|NameQueryType=Like|IncidentNameValue=Print%|ResultVariable=R", "Found", "Printer down", "Mail")]
+    [InlineData(DB + "SearchIncident", "SearchByCreateDate=true|SearchByProcessID=false|CreateDateQueryType=LessThan|CreateDateValue=$March31|ResultVariable=R", "Found", "Printer down", "Mail")]
     [InlineData(DB + "SearchIncidentsByNameAndDescription", "NameSearchText=Mail|DescriptionSearchText=xyz|ResultName=R", "Data Found", "Mail slow", "Printer")]
     [InlineData(DB + "GetIncidentsCreatedByDate", "firstDate=$March1|lastDate=$March31|ResultVariableName=R", "Done", "Printer down", "Mail")]
     [InlineData(DB + "GetAllIncidentGroupings", "ResultObjectVariable=R", "Found", "<string>Software</string>", "Printer")]
@@ -202,14 +201,47 @@ namespace ServiceDesk.Tests
       Assert.DoesNotContain("ServiceDeskCategoryMapping", file);
     }
 
+    [Theory]
+    [InlineData("en-GB")]
+    [InlineData("de-DE")]
+    public void DateRangesGiveTheSameRowsInEveryCulture(string culture)
+    {
+      System.Globalization.CultureInfo previousCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+      System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(culture);
+      try
+      {
+        OrchestrationData data = new OrchestrationData();
+        Run(data, C(DB + "GetIncidentsCreatedByDate", "firstDate=$March1", "lastDate=$March31", "ResultVariableName=Incidents"),
+          C(DB + "GetChangesByDateScheduled", "firstDate=$March1", "lastDate=$March31", "ResultVariableName=Changes"),
+          C(EX + "GetProblemsCreatedByDate", "firstDate=$March1", "lastDate=$March31", "ResultVariableName=Problems"));
+        Assert.Equal("Printer down", Assert.Single((SD.Components.DB.IncidentSearchResult[])data["Incidents"]).Incident_name);
+        Assert.Contains("Upgrade mail server", Format(data["Changes"]));
+        Assert.DoesNotContain("printer", Format(data["Changes"]));
+        Assert.Contains("Mail outages", Format(data["Problems"]));
+      }
+      finally
+      {
+        System.Threading.Thread.CurrentThread.CurrentCulture = previousCulture;
+      }
+    }
+
     [Fact]
-    public void SavedSubTaskTemplatesAreReadBack()
+    public void SavedTemplatesAndIncidentsComeBackWithTheirRelatedObjects()
     {
       OrchestrationData data = new OrchestrationData();
-      data["T"] = new SD.DataTypesCore.Data.Incident.SubTaskTemplate { TemplateName = "New hire" };
-      ComponentRun run = Run(data, C(EX + "SaveSubTaskTemplates", "SubTaskTemplateToStore=$T"), C(EX + "GetSubTaskTemplates", "ResultVariable=R"));
+      SD.DataTypesCore.Data.Incident.SubTaskTemplate template = new SD.DataTypesCore.Data.Incident.SubTaskTemplate { TemplateName = "New hire" };
+      template.SubTaskDescription = new[] { new SD.DataTypesCore.Data.Incident.SubTaskDescription { Name = "Laptop" }, new SD.DataTypesCore.Data.Incident.SubTaskDescription { Name = "Badge" } };
+      data["T"] = template;
+      ServiceDeskIncident gold = Incident("inc-3", "IM-000102", "Gold", "2024-07-01", "Hardware");
+      gold.SLA.SetTimeSpansForLevel("L1", new LogicBase.Core.Data.DataTypes.BusinessTimeSpan(TimeSpan.FromHours(4)), new LogicBase.Core.Data.DataTypes.BusinessTimeSpan(TimeSpan.FromHours(8)), "EXT-L1");
+      data["Gold"] = gold;
+      ComponentRun run = Run(data, C(EX + "SaveSubTaskTemplates", "SubTaskTemplateToStore=$T"), C(DB + "InsertOrUpdateIncident", "ItemsToInsert=$Gold"),
+        C(DB + "GetIncidentByTrackingID", "TrackingID=inc-3", "ResultVariable=Back"), C(EX + "GetSubTaskTemplates", "ResultVariable=R"));
       Assert.Equal("Found", run.Path);
       Assert.Contains("<TemplateName>New hire</TemplateName>", run.ChangedVariables["R"]);
+      Assert.Contains("<Name>Laptop</Name>", run.ChangedVariables["R"]);
+      Assert.Contains("<Name>Badge</Name>", run.ChangedVariables["R"]);
+      Assert.Equal("EXT-L1", ((ServiceDeskIncident)data["Back"]).SLA.GetDataForLevel("L1").SlaExternalId);
     }
   }
 }

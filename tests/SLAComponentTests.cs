@@ -87,6 +87,43 @@ namespace ServiceDesk.Tests
     }
 
     [Fact]
+    public void NewTimeSpansGiveTheDatesOfTheNewSpans()
+    {
+      OrchestrationData data = Data();
+      data["Warn2"] = new BusinessTimeSpan(TimeSpan.FromHours(5));
+      data["Late2"] = new BusinessTimeSpan(TimeSpan.FromHours(6));
+      string readDates = Component("GetWarnDateForSLA", Var("serviceLevelAgreement", "Sla") + Prop("ResultVariableName", "WarnAt"))
+        + Component("GetLateDateForSLAByLevel", Var("serviceLevelAgreement", "Sla") + Prop("levelName", "L1") + Prop("ResultVariableName", "LevelLateAt"));
+      Host.Run(data, Component("SetOverallSLATimeSpanForSLA", Prop("SLA", "Sla") + Var("warnTimeSpan", "Warn") + Var("lateTimeSpan", "Late"))
+        + SetLevel("L1") + MakeCurrent("L1", false) + readDates
+        + Component("SetOverallSLATimeSpanForSLA", Prop("SLA", "Sla") + Var("warnTimeSpan", "Warn2") + Var("lateTimeSpan", "Late2"))
+        + Component("SetTimeSpanForSLAByLevel", Prop("SLA", "Sla") + Prop("levelName", "L1") + Var("warnTimeSpan", "Warn2") + Var("lateTimeSpan", "Late2"))
+        + readDates);
+
+      SLA sla = (SLA)data["Sla"];
+      Assert.Equal(sla.WorkStartedDate.AddHours(5), data["WarnAt"]);
+      Assert.Equal(sla.GetDataForLevel("L1").WorkStartedDate.AddHours(6), data["LevelLateAt"]);
+    }
+
+    [Fact]
+    public void SatisfiedInsideItsWindowIsInWindowBeforeItsDatesWereRead()
+    {
+      OrchestrationData data = Data();
+      SLA sla = (SLA)data["Sla"];
+      sla.WorkStartedDate = DateTime.Now.AddHours(-1);
+      sla.SetTimeSpans((BusinessTimeSpan)data["Warn"], (BusinessTimeSpan)data["Late"]);
+      SLAData level = sla.GetDataForLevel("L1");
+      level.WorkStartedDate = DateTime.Now.AddHours(-1);
+      level.SetTimeSpans((BusinessTimeSpan)data["Warn"], (BusinessTimeSpan)data["Late"]);
+      level.Status = SLALevelStatus.Current;
+
+      Host.Run(data, Component("SatisfyCurrentSLA", Prop("SLA", "Sla")) + Component("SatisfyOverallSLA", Prop("SLA", "Sla")));
+
+      Assert.Equal(SLACompliance.InWindow, sla.GetComplianceForLevel("L1"));
+      Assert.Equal(SLACompliance.InWindow, sla.Compliance);
+    }
+
+    [Fact]
     public void ProcessTimeSpanByLevelKeepsTheExternalId()
     {
       OrchestrationData data = Data();

@@ -192,6 +192,7 @@ namespace SD.DataTypesCore.Data.Incident
 
       WarnTimespan = warningSpan;
       LateTimespan = lateSpan;
+      warnDate = lateDate = MIN_DATE;
     }
 
     public DateTime WarnDate
@@ -300,8 +301,8 @@ namespace SD.DataTypesCore.Data.Incident
         if (value)
         {
           satisfiedDate = DateTime.Now;
-          satisfiedOnTime = satisfiedDate < lateDate;
-          satisfiedBeforeWarn = satisfiedDate < warnDate;
+          satisfiedOnTime = satisfiedDate < LateDate;
+          satisfiedBeforeWarn = satisfiedDate < WarnDate;
           status = SLALevelStatus.Satisfied;
         }
       }

@@ -1,7 +1,8 @@
 // Stand-in for the Workflow platform (host): how the relational mapper exchange maps a data type to
 // its table: the table from [RelationalMappingTable] (on the type or its nearest base), the columns
 // from every [RelationalMappingField] field and property up the class hierarchy, and the key column
-// <table>_id holding the object's PrimaryKeyID.
+// <table>_id holding the object's PrimaryKeyID. A related member (owned or non-owned key relationship)
+// is kept with its owner's row, saved whole, in a column named as the member.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -69,10 +70,12 @@ namespace LogicBase.Core.Messaging.Implementations
         foreach (MemberInfo m in members)
         {
           RelationalMappingFieldAttribute a = (RelationalMappingFieldAttribute)Attribute.GetCustomAttribute(m, typeof(RelationalMappingFieldAttribute));
-          if (a == null) continue;
+          bool related = m.IsDefined(typeof(RelationalMappingNonOwnedKeyRelationshipAttribute), false) || m.IsDefined(typeof(RelationalMappingOwnedKeyRelationshipAttribute), false);
+          if (a == null && !related) continue;
           Column c = new Column { Member = m, MemberType = m is FieldInfo ? ((FieldInfo)m).FieldType : ((PropertyInfo)m).PropertyType };
-          c.Name = a.FieldName ?? ColumnName(m.Name);
-          if (a.Converter != null) c.Converter = (IRelationalMappingFieldConverter)Activator.CreateInstance(a.Converter);
+          c.Name = a == null ? m.Name : a.FieldName ?? ColumnName(m.Name);
+          if (a == null) c.Converter = new RelationalMappingIStorableFieldConverter();
+          else if (a.Converter != null) c.Converter = (IRelationalMappingFieldConverter)Activator.CreateInstance(a.Converter);
           else if (ColumnType(c.MemberType) == typeof(string) && c.MemberType != typeof(string) && !c.MemberType.IsEnum)
             c.Converter = new RelationalMappingXmlSerializedFieldConverter();
           if (!columns.Exists(o => string.Equals(o.Name, c.Name, StringComparison.OrdinalIgnoreCase))) columns.Add(c);

@@ -112,11 +112,12 @@ namespace LogicBase.Core.Messaging
       return Convert.ToString(value, CultureInfo.InvariantCulture);
     }
 
-    /// <summary>Reads a value of a simple type from its text (as the data file or a query holds it).</summary>
+    /// <summary>Reads a value of a simple type from its text (as the data file or a query holds it); a date
+    /// as the data file (ISO) or a component of this process (DateTime.ToString(), the current culture) wrote it.</summary>
     public static object ConvertText(string text, Type type)
     {
       if (type == typeof(string)) return text;
-      if (type == typeof(DateTime)) return DateTime.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+      if (type == typeof(DateTime)) return DateTime.Parse(text, CultureInfo.CurrentCulture, DateTimeStyles.RoundtripKind);
       if (type == typeof(bool)) return bool.Parse(text.Trim());
       if (type == typeof(Guid)) return new Guid(text);
       return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);

@@ -39,15 +39,15 @@ namespace SD.Components.DB
 
             reader.GetValues(values);
 
-            this.process_id = (String)values[0];
-            this.incident_name = (String)values[1];
-            this.incident_description = (String)values[2];
-            this.priority = (String)values[3];
-            this.source = (String)values[4];
-            this.tracking_id = (String)values[5];
-            this.service_desk_incident_id = (String)values[6];
-            this.task_id = (String)values[7];
-            this.change_ticket_tracking_id = (String)values[8];
+            this.process_id = values[0] == System.DBNull.Value ? String.Empty : (String)values[0];
+            this.incident_name = values[1] == System.DBNull.Value ? String.Empty : (String)values[1];
+            this.incident_description = values[2] == System.DBNull.Value ? String.Empty : (String)values[2];
+            this.priority = values[3] == System.DBNull.Value ? String.Empty : (String)values[3];
+            this.source = values[4] == System.DBNull.Value ? String.Empty : (String)values[4];
+            this.tracking_id = values[5] == System.DBNull.Value ? String.Empty : (String)values[5];
+            this.service_desk_incident_id = values[6] == System.DBNull.Value ? String.Empty : (String)values[6];
+            this.task_id = values[7] == System.DBNull.Value ? String.Empty : (String)values[7];
+            this.change_ticket_tracking_id = values[8] == System.DBNull.Value ? String.Empty : (String)values[8];
         }
         public static IncidentSearchResult BuildFromDataReader(System.Data.DataTableReader reader)
         {

@@ -397,7 +397,7 @@ namespace SD.Components.DB
             if (SearchByCreateDate)
             {
                 ExchangeAttributeQuery query = new ExchangeAttributeQuery();
-                query.Attribute = new ExchangeAttribute("CreateDate", CreateDateValue.GetValue(data));
+                query.Attribute = new ExchangeAttribute("date_created", CreateDateValue.GetValue(data));
                 query.QueryType = CreateDateQueryType;
 
                 queries.Add(query);
