@@ -80,6 +80,15 @@ namespace ServiceDesk.Tests
       Assert.Null(new ReportingStorageGatewayService().GetProcessReport(Session, "SD-000001"));
     }
 
+    [Fact]
+    public void ALaterReportInTheRunSetsTheProcessViewPageOfTheRunsReport()
+    {
+      Host.Run(NewData(), Report(string.Empty) + Report("<property name=\"SelectProcessViewPage\" value=\"true\"/>"
+        + "<property name=\"ProcessViewerPageID\"><StringKVPOfString><Key>Incident</Key><Value>pv-1</Value></StringKVPOfString></property>"));
+
+      Assert.Equal("pv-1", new ReportingStorageGatewayService().GetProcessReport(Session, "SD-000001").ProcessViewerPageID);
+    }
+
     private static string TaskComponent(string person)
     {
       return "<component type=\"SD.WorkflowExtensions.ProcessManager.AddProcessActionTaskByTrackingID, SD.WorkflowExtensions\">"
@@ -105,6 +114,19 @@ namespace ServiceDesk.Tests
       Assert.Equal("SD-000007", task.SessionID);
       Assert.Equal(TaskPriority.Medium, task.Priority);
       Assert.Equal(new[] { "carol@example.com", "Support" }, Array.ConvertAll(tasks.GetTaskAssignments(Session, taskId), a => a.ReferenceName));
+    }
+
+    [Fact]
+    public void ATaskWithNoNameTakesTheDefaultsTheDesignerMakes()
+    {
+      OrchestrationData data = NewData();
+      Host.RunOne(data, "<component type=\"SD.WorkflowExtensions.ProcessManager.AddProcessActionTaskByTrackingID, SD.WorkflowExtensions\">"
+        + "<property name=\"SessionID\" value=\"s-1\"/><property name=\"WorkflowTrackingId\" value=\"SD-000007\"/></component>");
+
+      Task task = new WorkflowTaskService().GetTask(Session, (string)data["ProcessActionTaskID"]);
+      Assert.Equal(" New Process Action Task", task.Name);
+      Assert.Equal(7, (task.DueDate.Value - task.AssignedDate).Days);
+      Assert.Equal(14, (task.LateDate.Value - task.AssignedDate).Days);
     }
 
     [Fact]

@@ -95,6 +95,13 @@ namespace LogicBase.Core.Models.Workflow
         {
           SetProperty(designed, p);
         }
+        // the designer's property grid reads each property (its getter may fill a default); a getter that throws shows an error there, it does not stop the save
+        foreach (PropertyInfo prop in type.GetProperties())
+        {
+          if (prop.GetGetMethod() == null || prop.GetIndexParameters().Length > 0) continue;
+          try { prop.GetValue(designed, null); }
+          catch (TargetInvocationException) { }
+        }
         // the host saves the component and loads it back before it runs it
         ObjectWriteStream saved = new ObjectWriteStream();
         ((IStorable)designed).WriteToStream(saved);

@@ -1,13 +1,15 @@
 // Stand-in for the Workflow platform (host): the Process Manager's process reporting. A workflow's
 // process report (one record a report, and the permissions that say who sees it) is saved through
 // ReportDataSaveGateway to the reporting storage, which keeps them in ProcessManager.xml (see
-// Store.cs) and numbers the reports, a counter for each prefix.
+// Store.cs) and numbers the reports, a counter for each prefix; the report saved last in a run is
+// kept in the run's storage as its process report ("____runtime_report_process").
 using System;
 using System.Collections.Generic;
 using LogicBase.Components.Ensemble;
 using LogicBase.Core.Data;
 using LogicBase.Core.Ensemble;
 using LogicBase.Core.Ensemble.ReportingStorageGateway;
+using LogicBase.Core.ExecutionEngine;
 
 namespace LogicBase.Core.Ensemble.ReportingStorageGateway
 {
@@ -141,7 +143,7 @@ namespace LogicBase.Components.Ensemble.Reporting
       return new ReportDataSaveGateway();
     }
 
-    /// <summary>Saves the report, in place of a saved one with its ReportLogProcessID.</summary>
+    /// <summary>Saves the report, in place of a saved one with its ReportLogProcessID, and keeps it as the run's process report.</summary>
     public void SaveData(LogProcessReport report, IData data, IProcessDataSavingModeProvider provider)
     {
       ProcessManagerStore.Change(null, s =>
@@ -150,6 +152,7 @@ namespace LogicBase.Components.Ensemble.Reporting
         s.Reports.Add(report);
         return report;
       });
+      AbstractExecutionEngine.GetTopLevelContextFromThread().GlobalStorageData["____runtime_report_process"] = report;
     }
 
     /// <summary>Saves report permissions: added to those of their sessions, or in their place.</summary>
