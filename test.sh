@@ -10,7 +10,8 @@ export WORKFLOW_DATA=${WORKFLOW_DATA:-$(mktemp -d)}
 trap './serve.sh stop' EXIT
 runner=$(find "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3" -name xunit.console.exe -path '*net472*' | head -n 1)
 out=$(mktemp)
-mono "$runner" tests/bin/Debug/ServiceDesk.Tests.dll -noshadow 2>&1 | tee "$out"
+# the form designer's test paints Windows Forms controls: they need a display (Xvfb)
+xvfb-run -a mono "$runner" tests/bin/Debug/ServiceDesk.Tests.dll -noshadow 2>&1 | tee "$out"
 status=${PIPESTATUS[0]}
 total=$(sed -n 's/.*Total: \([0-9]*\),.*/\1/p' "$out" | tail -n 1)
 failed=$(sed -n 's/.*Errors: \([0-9]*\), Failed: \([0-9]*\),.*/\1 \2/p' "$out" | tail -n 1 | awk '{print $1 + $2}')

@@ -17,9 +17,15 @@ namespace Example
         Console.WriteLine(FormExample.Render());
         return 0;
       }
+      if (args.Length == 2 && args[0] == "--label")
+      {
+        FormExample.PaintLabel(args[1]);
+        Console.WriteLine(args[1]);
+        return 0;
+      }
       if (args.Length != 1)
       {
-        Console.Error.WriteLine("usage: mono example.exe <model file> | --form");
+        Console.Error.WriteLine("usage: mono example.exe <model file> | --form | --label <png file>");
         return 2;
       }
       OrchestrationData data = new OrchestrationData();

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -69,6 +70,21 @@ namespace ServiceDesk.Tests
       // size and overflow from the component; its default style where the theme sets none (the theme's own comes by the class)
       Assert.Contains("style=\"height:24px;width:200px;overflow:hidden;border:1px solid gray;\"", html);
       Assert.DoesNotContain("navy", html);
+    }
+
+    [Fact]
+    public void TheLabelDesignerPaintsTheThemesBackgroundAndTextColour()
+    {
+      string path = Path.GetTempFileName();
+      Example.FormExample.PaintLabel(path);
+
+      using (Bitmap png = new Bitmap(path))
+      {
+        Assert.Equal(ColorTranslator.FromHtml("#FFFFE0").ToArgb(), png.GetPixel(3, 3).ToArgb());
+        bool text = false;
+        for (int x = 0; x < png.Width; x++) for (int y = 0; y < png.Height; y++) text |= png.GetPixel(x, y).ToArgb() == ColorTranslator.FromHtml("#000080").ToArgb();
+        Assert.True(text);
+      }
     }
   }
 }

@@ -1,7 +1,9 @@
 // Stand-in for the Workflow platform (host): the Form Builder's designer, which shows each form
-// component as a Windows Forms control drawn from its merged style, and its drawing helpers.
+// component as a Windows Forms control drawn from its merged style, the site that answers its
+// services, and its drawing helpers.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -40,6 +42,24 @@ namespace LogicBase.Components.FormBuilder.Designer
       if (model != null) foreach (KeyValuePair<string, string> item in model.Theme.ComponentStyles[styled.StyleKey]) merged[item.Key] = item.Value;
       foreach (KeyValuePair<string, string> item in styled.Style ?? styled.DefaultStyle) merged[item.Key] = item.Value;
       return merged;
+    }
+  }
+
+  /// <summary>The site of a control in the designer: answers the designer's services (the image cache).</summary>
+  public class DesignerSite : ISite
+  {
+    private readonly Helpers.ImageCacheService imageCache = new Helpers.ImageCacheService();
+
+    public DesignerSite(IComponent component) { Component = component; }
+
+    public IComponent Component { get; private set; }
+    public IContainer Container { get { return null; } }
+    public bool DesignMode { get { return true; } }
+    public string Name { get; set; }
+
+    public object GetService(Type serviceType)
+    {
+      return serviceType == typeof(Helpers.ImageCacheService) ? imageCache : null;
     }
   }
 }

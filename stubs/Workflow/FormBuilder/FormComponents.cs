@@ -45,6 +45,12 @@ namespace LogicBase.Components.FormBuilder.Core
     Theme Theme { get; }
   }
 
+  /// <summary>A form: the model its components belong to, with its theme.</summary>
+  public class FormModel : IFormModel
+  {
+    public Theme Theme { get; set; }
+  }
+
   public enum ControlOverflowBehaviour { Default, Visible, Hidden, Auto }
 
   public enum ImageDisplayOptions { Normal, Expand, Shrink }
