@@ -7,8 +7,9 @@ root=$(cd "$(dirname "$0")" && pwd)
 PORT=${SERVICEDESK_PORT:-8089}
 FCGI_PORT=$((PORT + 1000))
 run=/tmp/servicedesk-serve-$PORT
-# url path : app folder (each holds its .asmx files, web.config and bin/)
-apps="/ServiceDesk:$root/stubs/ServiceDeskServer/,/DefaultServices:$root/002_DefaultServices/"
+# url path : app folder (each holds its .asmx files, web.config and bin/); the server stand-in
+# answers at /brareza/asdk.ns/ too, where the report components find a Notification Server by name
+apps="/ServiceDesk:$root/stubs/ServiceDeskServer/,/brareza/asdk.ns:$root/stubs/ServiceDeskServer/,/DefaultServices:$root/002_DefaultServices/"
 
 stop() {
   [ -f "$run/nginx.pid" ] && nginx -c "$run/nginx.conf" -s stop 2>/dev/null || true

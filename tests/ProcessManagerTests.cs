@@ -154,9 +154,9 @@ namespace ServiceDesk.Tests
     public void TicketHistoryListsTheTicketsCommentsNewestFirst()
     {
       File.WriteAllText(Path.Combine(WorkflowSettings.DataFolder, "Helpdesk.xml"), "<helpdesk>"
-        + "<workitem><number>7</number><version>1</version><comment>Opened</comment></workitem>"
+        + "<workitem><number>7</number><version>9</version><comment>Opened</comment></workitem>"
         + "<workitem><number>8</number><version>1</version><comment>Other ticket</comment></workitem>"
-        + "<workitem><number>7</number><version>2</version><comment>Closed</comment></workitem></helpdesk>");
+        + "<workitem><number>7</number><version>10</version><comment>Closed</comment></workitem></helpdesk>");
       OrchestrationData data = new OrchestrationData();
       string component = "<component type=\"Alvovio.Workflow.Components.ServiceDesk.GetTicketHistoryByIdComponent, SD.WorkflowExtensions\">"
         + "<property name=\"TicketID\" value=\"7\"/><property name=\"Delimiter\" value=\";\"/><property name=\"Result\" value=\"History\"/></component>";

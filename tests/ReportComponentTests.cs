@@ -41,16 +41,16 @@ namespace ServiceDesk.Tests
       yield return new object[] { ns7 + "FindResourceByName", Input("AssetName", "HQ-SRV-01"), "FindResourceByNameResult", "Name", "HQ-SRV-01", "Status", "Retired" };
       yield return new object[] { ns7 + "FindUserByNameOrEmail", Input("LoginNameOrEmail", "bob.smith@corp.example"), "FindUserByNameOrEmailResult", "Name", "bsmith", "Department", "IT" };
       yield return new object[] { ns6 + "AllLocations", "", "AllLocationsResult", "Name", "Lab 1,Head Office", "Field_id", "1" };
-      yield return new object[] { ns7 + "GetAllLocationsComponent", "", "GetAllLocationsResult", "Name", "Lab 1,Head Office", "Field_ResourceGuid", "fc3e4f52-58ed-40cc-b43a-0b8f84677aee" };
+      yield return new object[] { ns7 + "GetAllLocationsComponent", "", "GetAllLocationsResult", "Name", "Lab 1,Head Office", "Id", "fc3e4f52-58ed-40cc-b43a-0b8f84677aee" };
       yield return new object[] { ns6 + "AssetsbyOwner", Input("ownerId", "6f1e2d3c-0000-4000-8000-0000000000b2"), "AssetsbyOwnerResult", "Name", "HQ-SRV-01", "ResourceGuid", "0b1f4f0e-2a51-4a8e-9c0e-5d1b3a7c1003" };
-      yield return new object[] { ns7 + "AssetsbyOwner", "", "AssetsbyOwnerResult", "Name", "LAB-PC-01,LAB-MON-01", "ResourceTypeGuid", "493435f7-3b17-4c4c-b07f-c23e7ab7781f" };
+      yield return new object[] { ns7 + "AssetsbyOwner", "", "AssetsbyOwnerResult", "Name", "LAB-PC-01,LAB-MON-01", "Guid", "0b1f4f0e-2a51-4a8e-9c0e-5d1b3a7c1001" };
       yield return new object[] { ns6 + "GetAllSoftwareTypes", Input("SearchString", "pack"), "GetAllSoftwareTypesResult", "Name", "Service Pack", "Field_guid", "9a8b7c6d-0000-4000-8000-000000000103" };
       yield return new object[] { ns7 + "GetAllSoftwareTypes", Input("MaxResults", "2"), "GetAllSoftwareTypesResult", "Name", "Application,Operating System", "Field_guid", "9a8b7c6d-0000-4000-8000-000000000101" };
       yield return new object[] { ns6 + "GetAllCurrency", "", "GetAllCurrencyResult", "Name", "Euro,Pound Sterling,US Dollar", "Field_guid", "9a8b7c6d-0000-4000-8000-000000000201" };
       yield return new object[] { ns7 + "GetAllCurrency", Input("SearchString", "dollar"), "GetAllCurrencyResult", "Name", "US Dollar", "Field_guid", "9a8b7c6d-0000-4000-8000-000000000203" };
       yield return new object[] { ns6 + "GetOperatingSystemsList", "", "GetOperatingSystemsListResult", "OSName", "Windows 10 Enterprise,Windows Server 2019,Ubuntu", "OSVersion", "10.0.19045" };
       yield return new object[] { ns7 + "GetOperatingSystemsList", "", "GetOperatingSystemsListResult", "OSVersion", "10.0.19045,10.0.17763,22.04", "OSName", "Windows 10 Enterprise" };
-      yield return new object[] { ns7 + "GetAllHardwareTypes", "", "GetAllHardwareTypesResult", "Name", "Computer,Printer", "ClassGuid", "0b0c9c1f-0000-4000-8000-000000000301" };
+      yield return new object[] { ns7 + "GetAllHardwareTypes", "", "GetAllHardwareTypesResult", "Name", "Computer,Printer", "ResourceTypeId", "101" };
       yield return new object[] { ns7 + "GetAllBusinessServices", "", "GetAllBusinessServicesResult", "Name", "Email,Payroll", "ServiceGuid", "c0ffee00-0000-4000-8000-000000000401" };
       yield return new object[] { ns7 + "GetAllSoftwareManufacturers", "", "GetAllSoftwareManufacturersResult", "CompanyName", "Adobe,Microsoft,Mozilla", "CompanyName", "Adobe" };
     }
@@ -65,6 +65,15 @@ namespace ServiceDesk.Tests
       Array results = (Array)data[variable];
       Assert.Equal(values, Values(results, property));
       Assert.Equal(firstValue, Values(new[] { results.GetValue(0) }, firstProperty));
+    }
+
+    [Fact]
+    public void TheServerNameAloneReachesTheReportService()
+    {
+      OrchestrationData data = new OrchestrationData();
+      Host.RunOne(data, "<component type=\"SD.Components.NotificationServer7Reports.GetAllHardwareTypes, SD.Components\">"
+        + "<property name=\"NotificationServerName\" value=\"127.0.0.1:" + Port + "\"/></component>");
+      Assert.Equal("Computer,Printer", Values((Array)data["GetAllHardwareTypesResult"], "Name"));
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 // Stand-in for the Notification Server's ReportManagementService: runs a report of the data file
-// (App_Data/ServiceDesk.xml, section <reports>) by its GUID and answers its rows as a DataSet's XML
-// with its schema, so that the columns keep their types.
+// (DataFile: App_Data/ServiceDesk.xml or its copy in WORKFLOW_DATA, section <reports>) by its GUID
+// and answers its rows as a DataSet's XML with its schema, so that the columns keep their types.
 //
 //   <report guid="..." name="...">
 //     <parameter name="ResourceType" column="ResourceType"/>      rows whose column equals the value
@@ -19,7 +19,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.IO;
-using System.Web;
 using System.Web.Services;
 using System.Web.Services.Protocols;
 using System.Xml;
@@ -62,7 +61,7 @@ namespace ServiceDeskServer
     private static XmlElement FindReport(string reportGuid)
     {
       XmlDocument doc = new XmlDocument();
-      doc.Load(Path.Combine(HttpRuntime.AppDomainAppPath, "App_Data", "ServiceDesk.xml"));
+      doc.Load(DataFile.FilePath);
       foreach (XmlElement report in doc.SelectNodes("/*/reports/report"))
       {
         if (string.Equals(report.GetAttribute("guid"), (reportGuid ?? string.Empty).Trim(), StringComparison.OrdinalIgnoreCase)) return report;

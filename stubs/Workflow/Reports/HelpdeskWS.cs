@@ -1,6 +1,7 @@
 // Stand-in for the Workflow platform (host): the Helpdesk solution's web service, in process, over
 // Helpdesk.xml in the host's data folder (a DataSet: one table a kind of record, e.g. workitem rows
-// with number, version and comment). ExecuteQuery runs the plain queries the components send:
+// with number, version and comment; a version is a number, so it sorts as one). ExecuteQuery runs
+// the plain queries the components send:
 //   select <columns> from <table> [where <column> = '<value>'] [order by <column> [asc|desc]]
 using System;
 using System.Data;
@@ -23,7 +24,11 @@ namespace Alvovio.Workflow.Core.HelpdeskWS
       if (!m.Success) throw new ArgumentException("Query not understood: " + sql);
       DataSet store = new DataSet("helpdesk");
       string file = Path.Combine(WorkflowSettings.DataFolder, "Helpdesk.xml");
-      if (File.Exists(file)) store.ReadXml(file);
+      if (File.Exists(file))
+      {
+        store.Tables.Add("workitem").Columns.Add("version", typeof(int));
+        store.ReadXml(file, XmlReadMode.InferSchema);
+      }
       DataTable table = store.Tables[m.Groups["table"].Value];
       if (table == null) throw new ArgumentException("No table " + m.Groups["table"].Value);
 
