@@ -36,6 +36,19 @@ namespace ServiceDesk.Tests
       return data;
     }
 
+    /// <summary>Data whose SLA and its level L1 started the hours given ago, on the 4h/8h spans; their dates not yet read.</summary>
+    private static OrchestrationData Started(int overallHoursAgo, int levelHoursAgo)
+    {
+      OrchestrationData data = Data();
+      SLA sla = (SLA)data["Sla"];
+      sla.WorkStartedDate = DateTime.Now.AddHours(-overallHoursAgo);
+      sla.SetTimeSpans((BusinessTimeSpan)data["Warn"], (BusinessTimeSpan)data["Late"]);
+      SLAData level = sla.GetDataForLevel("L1");
+      level.WorkStartedDate = DateTime.Now.AddHours(-levelHoursAgo);
+      level.SetTimeSpans((BusinessTimeSpan)data["Warn"], (BusinessTimeSpan)data["Late"]);
+      return data;
+    }
+
     private static string SetLevel(string level)
     {
       return Component("SetTimeSpanForSLAByLevel", Prop("SLA", "Sla") + Prop("levelName", level) + Var("warnTimeSpan", "Warn") + Var("lateTimeSpan", "Late"));
@@ -108,14 +121,9 @@ namespace ServiceDesk.Tests
     [Fact]
     public void SatisfiedInsideItsWindowIsInWindowBeforeItsDatesWereRead()
     {
-      OrchestrationData data = Data();
+      OrchestrationData data = Started(1, 1);
       SLA sla = (SLA)data["Sla"];
-      sla.WorkStartedDate = DateTime.Now.AddHours(-1);
-      sla.SetTimeSpans((BusinessTimeSpan)data["Warn"], (BusinessTimeSpan)data["Late"]);
-      SLAData level = sla.GetDataForLevel("L1");
-      level.WorkStartedDate = DateTime.Now.AddHours(-1);
-      level.SetTimeSpans((BusinessTimeSpan)data["Warn"], (BusinessTimeSpan)data["Late"]);
-      level.Status = SLALevelStatus.Current;
+      sla.GetDataForLevel("L1").Status = SLALevelStatus.Current;
 
       Host.Run(data, Component("SatisfyCurrentSLA", Prop("SLA", "Sla")) + Component("SatisfyOverallSLA", Prop("SLA", "Sla")));
 
@@ -174,13 +182,7 @@ namespace ServiceDesk.Tests
     [Fact]
     public void ComplianceIsStoredOrTakenAsThePath()
     {
-      OrchestrationData data = Data();
-      SLA sla = (SLA)data["Sla"];
-      sla.WorkStartedDate = DateTime.Now.AddHours(-5);
-      sla.SetTimeSpans((BusinessTimeSpan)data["Warn"], (BusinessTimeSpan)data["Late"]);
-      SLAData level = sla.GetDataForLevel("L1");
-      level.WorkStartedDate = DateTime.Now.AddHours(-10);
-      level.SetTimeSpans((BusinessTimeSpan)data["Warn"], (BusinessTimeSpan)data["Late"]);
+      OrchestrationData data = Started(5, 10);
 
       Host.RunOne(data, Component("GetComplianceForSLA", Var("serviceLevelAgreement", "Sla") + Prop("ResultVariableName", "Overall")));
       Host.RunOne(data, Component("GetComplianceBySLAAndLevelName", Var("serviceLevelAgreement", "Sla") + Prop("levelName", "L1") + Prop("ResultVariableName", "Level")));
