@@ -36,9 +36,10 @@ namespace SD.Components.DB
         {
             object[] values = new object[reader.FieldCount];
             reader.GetValues(values);
-            this.templateName = values[0] == System.DBNull.Value ? string.Empty : (string)values[0];
-            this.templateUser = values[1] == System.DBNull.Value ? string.Empty : (string)values[1];
-            this.templateDescription = values[2] == System.DBNull.Value ? string.Empty : (string)values[2];
+            this.serviceDeskIncidentTemplate_id = values[0] == System.DBNull.Value ? string.Empty : (string)values[0];
+            this.templateName = values[1] == System.DBNull.Value ? string.Empty : (string)values[1];
+            this.templateUser = values[2] == System.DBNull.Value ? string.Empty : (string)values[2];
+            this.templateDescription = values[3] == System.DBNull.Value ? string.Empty : (string)values[3];
         }
 
         public String ServiceDeskIncidentTemplate_id
