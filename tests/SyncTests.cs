@@ -71,6 +71,12 @@ namespace ServiceDesk.Tests
 
       Assert.Equal(new[] { "u-1", "u-2" }, Array.ConvertAll((RemoveUser[])data["Messages"], m => m.UserID));
       Assert.Equal(0L, data["Count"]);
+
+      // no more than MaxCount are read and popped
+      Host.Run(data, Component("RemoveUserSyncMessage", "<property name=\"UserIDToRemove\" value=\"u-3\"/>")
+        + Component("RemoveUserSyncMessage", "<property name=\"UserIDToRemove\" value=\"u-4\"/>") + Read("RemoveUser", true).Replace("value=\"10\"", "value=\"1\"") + Count("RemoveUser"));
+      Assert.Equal(new[] { "u-3" }, Array.ConvertAll((RemoveUser[])data["Messages"], m => m.UserID));
+      Assert.Equal(1L, data["Count"]);
     }
 
     [Fact]

@@ -136,6 +136,15 @@ namespace SD.Components.ExchangeComponents.PMSync
 
             Message[] returnedMessages = exchange.Get(queries, MessageQueryType.FIRST_N_ByID);
 
+            if (maxCount != null)
+            {
+                int max = Convert.ToInt32(maxCount.GetValue(data));
+                if (max > 0 && returnedMessages.Length > max)
+                {
+                    Array.Resize(ref returnedMessages, max);
+                }
+            }
+
             Array valueArray = Array.CreateInstance(DataType, returnedMessages.Length);
 
             for (int i = 0; i < returnedMessages.Length; i++)
