@@ -80,7 +80,7 @@ namespace SD.Components.ServiceCalls
         
         private VariableOrValueDataType _minutesWorked = new VariableOrValueDataType(typeof(int));
         [Category("inputs")]
-        [VariableType(typeof(bool), false, false)]
+        [VariableType(typeof(int), false, false)]
         public VariableOrValueDataType MinutesWorked
         {
             get { return _minutesWorked; }
