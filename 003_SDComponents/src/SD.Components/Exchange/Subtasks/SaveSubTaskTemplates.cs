@@ -120,7 +120,7 @@ namespace SD.Components.ExchangeComponents
         protected override InvalidReason[] RunValidation()
         {
             InvalidReason[] reasons = base.RunValidation();
-            List<InvalidReason> customReasons = new List<InvalidReason>();
+            List<InvalidReason> customReasons = new List<InvalidReason>(reasons);
 
 
             return customReasons.ToArray();
