@@ -402,10 +402,11 @@ namespace SD.Components.ServiceCalls {
                 incidentManagement.Timeout = inputValueTimeout;
                 this.LogDebug(data, string.Format("Calling the Web Service Method Now"));
                 // send the request
+                bool inputValueStartFromAdvanced = this.StartFromAdvanced.IsFilledIn() && Convert.ToBoolean(this.StartFromAdvanced.GetValue(data));
                 TrackingIDAndProcessID incidentPIDPair = incidentManagement.SubmitIncidentAndReturnPID(
                     inputValueIncident, inputValueAttachments, inputValueSubmittingContact, 
                     inputValueSpecificAssignment, inputValueProcessReferences, 
-                    inputValueLocationAffected, false, inputValueAffectedUser);
+                    inputValueLocationAffected, inputValueStartFromAdvanced, inputValueAffectedUser);
                 this.LogDebug(data, string.Format("Got a result"));
                 if (incidentPIDPair != null) {
                     // get response back
