@@ -192,7 +192,7 @@ namespace SD.Components.NotificationServer7Reports
 					ConvertResult(t, data);
 			data[FindResourceByNameResultVariableName] = o;
             }
-			catch { }
+			catch { if (throwExceptionWhenValuesMismatch) throw; }
         }
 
 		private DataTable FillDataSet(XmlNode node)
@@ -263,7 +263,7 @@ namespace SD.Components.NotificationServer7Reports
                             {
                                 info.SetValue(c, value, null);							
                             }
-                            catch { }
+                            catch { throw; }
 						}
 					}
 					else
