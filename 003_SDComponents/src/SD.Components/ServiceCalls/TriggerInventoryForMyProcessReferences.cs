@@ -56,7 +56,7 @@ namespace SD.Components.ServiceCalls
 
 		VariableOrValueDataType _Timeout = new VariableOrValueDataType(typeof(int), 10000);
 		VariableOrValueDataType _Url = new VariableOrValueDataType(typeof(string));
-		LogicBase.Core.Data.DataTypes.VariableOrValueDataType _myProcessTrackingID;
+		LogicBase.Core.Data.DataTypes.VariableOrValueDataType _myProcessTrackingID = new VariableOrValueDataType(typeof(string));
 
 		VariableOrValueDataType _securityToken = new VariableOrValueDataType(typeof(LogicBase.Components.Default.Security.ProxySecurityToken));
 
