@@ -194,6 +194,8 @@ namespace SD.Components.NotificationServer7Reports
          }
          catch
          {
+            if (throwExceptionWhenValuesMismatch)
+               throw;
          }
       }
 
@@ -268,7 +270,10 @@ namespace SD.Components.NotificationServer7Reports
 							try{
 								member.SetValue(item, value, null);
 							}
-							catch{}
+							catch(Exception ex){
+								LogError(data, string.Format("Could not set value for column because of exception: {0}", ex.Message));
+								throw;
+							}
 						}	
 					}
 					else if (IsDebugEnabled) LogDebug(data, string.Format("Unable to find PropertyInfo for field {0}", propertyName));
