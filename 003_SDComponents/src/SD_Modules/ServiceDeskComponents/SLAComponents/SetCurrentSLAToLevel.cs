@@ -104,6 +104,10 @@ namespace SD.Components.SLAComponents
             catch (Exception ex)
             {
                 LogDebug(data, ex.Message);
+                if (!this.throwExceptionOnBadLevel)
+                {
+                    return ErrorPath;
+                }
                 throw;
             }
         }
