@@ -127,6 +127,7 @@ namespace ServiceDesk.Tests
 
     [Theory]
     [InlineData(DB + "GetIncidentByTrackingID", "TrackingID=inc-9|ResultVariable=R", "Not Found")]
+    [InlineData(DB + "SearchIncident", "ProcessIDValue=IM-00010|ResultVariable=R", "Not Found")]
     [InlineData(DB + "FindIncidentsByProblem", "ProblemTicketTrackingId=prb-track-1|IncidentListVariableName=R", "Not Found")]
     [InlineData(DB + "FindIncidentsRelatedToChange", "ChangeProcessTrackingID=chg-track-1|ResultName=R", "Data Not Found")]
     [InlineData(DB + "GetChangeRequestByTicketId", "ticketId=CM-000009|MethodCanReturnNull=true|ResultVariableName=R", "NoResult")]

@@ -360,7 +360,7 @@ namespace SD.Components.DB
             {
                 ExchangeAttributeQuery query = new ExchangeAttributeQuery();
                 query.Attribute = new ExchangeAttribute("process_id", ProcessIDValue.GetValue(data));
-                query.QueryType = MessageQueryAttributeQueryType.Contains;
+                query.QueryType = MessageQueryAttributeQueryType.Equals;
 
                 queries.Add(query);
             }
