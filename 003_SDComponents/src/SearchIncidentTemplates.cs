@@ -137,7 +137,7 @@ namespace SD.Components.ExchangeComponents
         protected override InvalidReason[] RunValidation()
         {
             InvalidReason[] reasons = base.RunValidation();
-            List<InvalidReason> list = new List<InvalidReason>();                                                         
+            List<InvalidReason> list = new List<InvalidReason>(reasons);
             return list.ToArray();
         }
 
