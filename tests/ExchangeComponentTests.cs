@@ -113,6 +113,7 @@ namespace ServiceDesk.Tests
     [InlineData(EX + "FindProblemsRelatedToChange", "ChangeProcessTrackingID=chg-track-1|ResultName=R", "Data Found", "Mail outages", "printer")]
     [InlineData(EX + "SearchProblemAdvanced", "SearchByName=true|SearchByProcessID=false|NameQueryType=Like|ProblemNameValue=Slow%|ResultVariable=R", "Found", "Slow printer", "outage")]
     [InlineData(EX + "SearchProblemsByNameAndDescription", "NameSearchText=%printer%|DescriptionSearchText=%connections%|ProblemListVariableName=R", "Problems Found", "Mail outages", "Slow printer")]
+    [InlineData(EX + "SearchProblemsByNameAndDescription", "ProblemListVariableName=R", "Problems Found", "Mail outages", "Slow printer")]
     [InlineData(EX + "SearchIncidentTemplates", "NameQueryType=Like|NameValue=Pass%|ResultVariable=R", "Found", "Password reset", "Printer jam")]
     [InlineData(EX + "GetRoutingRules", "RoutingRulesListVariableName=R", "Found", "Software Team", "zzz")]
     [InlineData(EX + "GetServiceDeskCategoryMappings", "CategoryMappingListVariableName=R", "Found", "Hardware Team", "zzz")]

@@ -189,7 +189,7 @@ namespace SD.Components.ExchangeComponents
             }
             else
             {
-                selectStatement = new SimpleSelectStatement("ServiceDeskProblemManagement", null, fields);
+                selectStatement = new SimpleSelectStatement("ServiceDeskProblemManagement", onlyUnsatisfied.WhereConditions.Count > 0 ? new AbstractWhereSet[] { onlyUnsatisfied } : null, fields);
             }
             int top = 50;
             if (resultCountLimit != null && resultCountLimit.IsFilledIn())
