@@ -77,7 +77,7 @@ namespace SD.Components.DB
 
         public override string Run(IData data)
         {
-            const string exchangeConnectionString = "ServiceDeskDatabase";
+            string exchangeConnectionString = (string) _exchangeConnectionString.GetValue(data);
             string submitterString = (string) submitter.GetValue(data);
             RelationalMapperExchange exchange = (RelationalMapperExchange)MessageExchangeFactory.GetExchange(exchangeConnectionString);
 
