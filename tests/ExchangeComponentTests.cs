@@ -166,14 +166,14 @@ namespace ServiceDesk.Tests
         C(DB + "AddChangeTaskIdToChangeComponent", "changeTaskId=chg-task-9", "changeRequestWorkflowId=chg-track-1"),
         C(DB + "AddReleaseTaskIDToChangeTicket", "ChangeProcessTrackingID=chg-track-2", "ReleaseTaskID=rel-task-3"),
         C(EX + "AddProblemTaskIDToProblem", "ProblemTrackingID=prb-track-2", "ProblemTaskID=prb-task-5"),
-        C(EX + "AddChangeIDtoProblem", "ProblemTaskID=prb-task-6", "ChangeTrackingID=chg-track-1"),
+        C(EX + "AddChangeIDtoProblem", "ProblemTaskID=prb-task-5", "ChangeTrackingID=chg-track-2"),
         C(DB + "GetChangeRequestsNotCompleted", "ResultVariableName=Open"),
         C(DB + "GetChangeByProcessID", "ProcessID=CM-000002", "ResultVariable=Done"),
         C(EX + "SearchProblemsByNameAndDescription", "NameSearchText=%", "DescriptionSearchText=%", "IncludeSatisfied=true", "ProblemListVariableName=Problems"));
       Assert.Contains("chg-task-9", Format(data["Open"]));
       Assert.Contains("rel-task-3", Format(data["Done"]));
       Assert.Contains("prb-task-5", Format(data["Problems"]));
-      Assert.Contains("prb-task-6", Format(data["Problems"]));
+      Assert.Contains("chg-track-2", Format(data["Problems"]));
     }
 
     private static string Format(object value)

@@ -66,8 +66,8 @@ namespace SD.Components.ExchangeComponents
             RelationalMapperExchange exchg = (RelationalMapperExchange)MessageExchangeFactory.GetExchange(exchgconnstring);
 
 
-            FieldSetValue[] setfields = new FieldSetValue[] {new FieldSetValue("task_id",problemID) };
-            AndWhereSet byTrackingID = new AndWhereSet(new FieldWhereCondition("change_ticket_tracking_id",MessageQueryAttributeQueryType.Equals,changeID));
+            FieldSetValue[] setfields = new FieldSetValue[] {new FieldSetValue("change_ticket_tracking_id",changeID) };
+            AndWhereSet byTrackingID = new AndWhereSet(new FieldWhereCondition("task_id",MessageQueryAttributeQueryType.Equals,problemID));
             exchg.RunUpdateQuery(new UpdateStatement("ServiceDeskProblemManagement",setfields,byTrackingID));
         }
 
