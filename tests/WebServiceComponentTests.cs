@@ -146,6 +146,17 @@ namespace ServiceDesk.Tests
     }
 
     [Fact]
+    public void AnUnchangedSlaIsStillTheResult()
+    {
+      string check = "<property name='Incident' variable='Incident'/><property name='Result' value='{0}'/>";
+      IData data = Run("SD.Components.DB.CheckAndChangeSLARequirementsComponent", "ServiceDeskDataServices", string.Format(check, "First"));
+      Host.RunOne(data, "<component type='SD.Components.DB.CheckAndChangeSLARequirementsComponent, SD.Components'><property name='Url' value='"
+        + Server + "ServiceDeskDataServices.asmx'/>" + string.Format(check, "Second") + "</component>");
+      Assert.Same(data["First"], data["Second"]);
+      Assert.Equal(false, data["SLAWasChanged"]);
+    }
+
+    [Fact]
     public void CallbackTakesSuccessAndIsRecorded()
     {
       IData data = new OrchestrationData();

@@ -300,6 +300,8 @@ namespace SD.Components.DB {
                     if (_incident_param0.SLA != null && !string.IsNullOrEmpty(_incident_param0.SLA.SlaName)) {
                         if (_incident_param0.SLA.SlaName == returnValue.Name) {
                             log.LogDebug(this, "SLA is not changed, making no changes, just returning.");
+                            data[_Result] = _incident_param0;
+                            data[_SLAChangedResult] = false;
                             return;
                         }
                     }
