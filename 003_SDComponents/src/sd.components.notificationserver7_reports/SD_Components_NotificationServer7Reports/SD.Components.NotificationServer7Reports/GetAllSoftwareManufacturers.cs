@@ -195,6 +195,8 @@ namespace SD.Components.NotificationServer7Reports
          }
          catch
          {
+            if (throwExceptionWhenValuesMismatch)
+               throw;
          }
       }
 
@@ -269,7 +271,7 @@ namespace SD.Components.NotificationServer7Reports
 							try{
 								member.SetValue(item, value, null);
 							}
-							catch{}
+							catch{ throw; }
 						}	
 					}
 					else if (IsDebugEnabled) LogDebug(data, string.Format("Unable to find PropertyInfo for field {0}", propertyName));
