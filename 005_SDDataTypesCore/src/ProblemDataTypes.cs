@@ -444,6 +444,7 @@ namespace SD.DataTypesCore.Data.Problem
         }
 
         resolutionDate = value;
+        MarkDirty();
       }
     }
     
