@@ -113,6 +113,8 @@ namespace ServiceDesk.Tests
       Assert.Equal("Look at: Printer jammed", task.Name);
       Assert.Equal("SD-000007", task.SessionID);
       Assert.Equal(TaskPriority.Medium, task.Priority);
+      Assert.Null(task.DueDate);
+      Assert.Null(task.LateDate);
       Assert.Equal(new[] { "carol@example.com", "Support" }, Array.ConvertAll(tasks.GetTaskAssignments(Session, taskId), a => a.ReferenceName));
     }
 
@@ -121,7 +123,8 @@ namespace ServiceDesk.Tests
     {
       OrchestrationData data = NewData();
       Host.RunOne(data, "<component type=\"SD.WorkflowExtensions.ProcessManager.AddProcessActionTaskByTrackingID, SD.WorkflowExtensions\">"
-        + "<property name=\"SessionID\" value=\"s-1\"/><property name=\"WorkflowTrackingId\" value=\"SD-000007\"/></component>");
+        + "<property name=\"SessionID\" value=\"s-1\"/><property name=\"WorkflowTrackingId\" value=\"SD-000007\"/>"
+        + "<property name=\"SetLateDateAndDueDate\" value=\"true\"/></component>");
 
       Task task = new WorkflowTaskService().GetTask(Session, (string)data["ProcessActionTaskID"]);
       Assert.Equal(" New Process Action Task", task.Name);

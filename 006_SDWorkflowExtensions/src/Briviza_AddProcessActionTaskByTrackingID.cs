@@ -499,9 +499,9 @@ namespace SD.WorkflowExtensions.ProcessManager
             }
             newTask.Description = _taskDescription.GetMergedData(data);
             newTask.TaskID = GuidUtil.SequentialGuid().ToString();
-            if (_duedate.IsFilledIn())
+            if (_setlatedate && _duedate.IsFilledIn())
                 newTask.DueDate = (DateTime)_duedate.GetValue(data);
-            if (_latedate.IsFilledIn())
+            if (_setlatedate && _latedate.IsFilledIn())
                 newTask.LateDate = (DateTime)_latedate.GetValue(data);
 
             newTask.CreatedBy = CurrentProjectHolder.GetInstance().Project.ProjectSetupData.Name;
