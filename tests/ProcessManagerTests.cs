@@ -181,13 +181,14 @@ namespace ServiceDesk.Tests
       File.WriteAllText(Path.Combine(WorkflowSettings.DataFolder, "Helpdesk.xml"), "<helpdesk>"
         + "<workitem><number>7</number><version>9</version><comment>Opened</comment></workitem>"
         + "<workitem><number>8</number><version>1</version><comment>Other ticket</comment></workitem>"
+        + "<workitem><number>7</number><version>2</version></workitem>"
         + "<workitem><number>7</number><version>10</version><comment>Closed</comment></workitem></helpdesk>");
       OrchestrationData data = new OrchestrationData();
       string component = "<component type=\"Alvovio.Workflow.Components.ServiceDesk.GetTicketHistoryByIdComponent, SD.WorkflowExtensions\">"
         + "<property name=\"TicketID\" value=\"7\"/><property name=\"Delimiter\" value=\";\"/><property name=\"Result\" value=\"History\"/></component>";
 
       Host.RunOne(data, component);
-      Assert.Equal("Closed;Opened;", data["History"]);
+      Assert.Equal("Closed;Opened;;", data["History"]);
 
       // where the Helpdesk cannot answer, the component logs it and leaves an empty list
       File.Delete(Path.Combine(WorkflowSettings.DataFolder, "Helpdesk.xml"));

@@ -76,12 +76,12 @@ namespace Alvovio.Workflow.Components.ServiceDesk
                     {
                         if (this.Delimiter != null && this.Delimiter.IsFilledIn())
                         {
-                            summary.Append((string)row["comment"]);
+                            summary.Append(row["comment"] as string);
                             summary.Append((string)delimiter.GetValue(data));
                         }
 
                         else
-                            summary.AppendLine((string)row["comment"]);
+                            summary.AppendLine(row["comment"] as string);
                     }
                 }
                 data[result] = summary.ToString();
