@@ -87,6 +87,7 @@ namespace ServiceDesk.Tests
         + "<property name=\"ProcessViewerPageID\"><StringKVPOfString><Key>Incident</Key><Value>pv-1</Value></StringKVPOfString></property>"));
 
       Assert.Equal("pv-1", new ReportingStorageGatewayService().GetProcessReport(Session, "SD-000001").ProcessViewerPageID);
+      Assert.All(LogicBase.Core.Ensemble.ProcessManagerStore.Read(Session, s => s.Reports), r => Assert.Equal("SD-000001", r.ReportProcessID));
     }
 
     private static string TaskComponent(string person)

@@ -400,6 +400,10 @@ namespace SD.WorkflowExtensions.ProcessManager
                 data[String.Format("[{0}].{1}", "Global", ForceProcessReportRecord._ReportProcessID)] = reportProcessIdString;
                 newReport.ReportProcessID = reportProcessIdString;
             }
+            else
+            {
+                newReport.ReportProcessID = (string)data["[Global]." + ForceProcessReportRecord._ReportProcessID];
+            }
 
             return newReport;
         }
