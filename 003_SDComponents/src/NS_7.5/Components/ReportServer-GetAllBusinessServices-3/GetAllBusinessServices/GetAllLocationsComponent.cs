@@ -197,7 +197,7 @@ namespace SD.Components.NotificationServer7Reports
 				GetAllLocationsResult[] resultArray = ConvertResult(resultData, data);
 				data[GetAllLocationsResultVariableName] = resultArray;
 			}
-			catch { }	
+			catch { if (throwExceptionWhenValuesMismatch) throw; }	
 		}
 
         #region FillDataSet
@@ -272,7 +272,7 @@ namespace SD.Components.NotificationServer7Reports
                             {
                                 field.SetValue(r, val, null);
                             }
-                            catch { }
+                            catch { throw; }
                         }
                     }
                     else
