@@ -28,7 +28,7 @@ namespace SD.Components.ServiceCalls
     [BrarezaPublisher]
     public class CreateIncidentSimpleComponent : AbstractSinglePathProcessComponent, ISinglePathDataAdded, ISinglePathComponent, IOrchestrationComponent, IValidWithNofication, IValid
     {
-        private VariableOrValueDataType _Timeout = new VariableOrValueDataType(typeof (int), (object) 10000);
+        private VariableOrValueDataType _Timeout = new VariableOrValueDataType(typeof (int), 10000);
         private WebParamUsageType _usage_Input_IncidentName = WebParamUsageType.Request;
         private VariableOrValueDataType _IncidentName = new VariableOrValueDataType(typeof (string));
         private WebParamUsageType _usage_Input_IncidentDescription = WebParamUsageType.Request;
@@ -253,7 +253,7 @@ namespace SD.Components.ServiceCalls
         {
             if (!DesignMode.IsInDesignMode)
                 return;
-            this.Url.DefaultValue = (object) "http://servicedesk.example/SD.IncidentManagementProcess/IncidentManagement.asmx";
+            this.Url.DefaultValue = "http://servicedesk.example/SD.IncidentManagementProcess/IncidentManagement.asmx";
         }
 
         protected override InvalidReason[] RunValidation()
@@ -262,12 +262,12 @@ namespace SD.Components.ServiceCalls
             if (!this._IncidentName.IsFilledIn())
             {
                 if (this._usage_Input_IncidentName == WebParamUsageType.RequestMandatory)
-                    list.Add(new InvalidReason((IValid) this, "'IncidentName' must be filled in", new string[1]
+                    list.Add(new InvalidReason(this, "'IncidentName' must be filled in", new string[1]
                     {
                         "IncidentName"
                     }));
                 else if (this._usage_Input_IncidentName == WebParamUsageType.Request)
-                    list.Add(new InvalidReason((IValid) this, "'IncidentName' is empty", BreakLevel.Normal, new string[1]
+                    list.Add(new InvalidReason(this, "'IncidentName' is empty", BreakLevel.Normal, new string[1]
                     {
                         "IncidentName"
                     }));
@@ -275,12 +275,12 @@ namespace SD.Components.ServiceCalls
             if (!this._IncidentDescription.IsFilledIn())
             {
                 if (this._usage_Input_IncidentDescription == WebParamUsageType.RequestMandatory)
-                    list.Add(new InvalidReason((IValid) this, "'IncidentDescription' must be filled in", new string[1]
+                    list.Add(new InvalidReason(this, "'IncidentDescription' must be filled in", new string[1]
                     {
                         "IncidentDescription"
                     }));
                 else if (this._usage_Input_IncidentDescription == WebParamUsageType.Request)
-                    list.Add(new InvalidReason((IValid) this, "'IncidentDescription' is empty", BreakLevel.Normal, new string[1]
+                    list.Add(new InvalidReason(this, "'IncidentDescription' is empty", BreakLevel.Normal, new string[1]
                     {
                         "IncidentDescription"
                     }));
@@ -288,12 +288,12 @@ namespace SD.Components.ServiceCalls
             if (!this._ContactEmail.IsFilledIn())
             {
                 if (this._usage_Input_ContactEmail == WebParamUsageType.RequestMandatory)
-                    list.Add(new InvalidReason((IValid) this, "'ContactEmail' must be filled in", new string[1]
+                    list.Add(new InvalidReason(this, "'ContactEmail' must be filled in", new string[1]
                     {
                         "ContactEmail"
                     }));
                 else if (this._usage_Input_ContactEmail == WebParamUsageType.Request)
-                    list.Add(new InvalidReason((IValid) this, "'ContactEmail' is empty", BreakLevel.Normal, new string[1]
+                    list.Add(new InvalidReason(this, "'ContactEmail' is empty", BreakLevel.Normal, new string[1]
                     {
                         "ContactEmail"
                     }));
@@ -301,12 +301,12 @@ namespace SD.Components.ServiceCalls
             if (!this._AffectedUserEmail.IsFilledIn())
             {
                 if (this._usage_Input_AffectedUserEmail == WebParamUsageType.RequestMandatory)
-                    list.Add(new InvalidReason((IValid) this, "'AffectedUserEmail' must be filled in", new string[1]
+                    list.Add(new InvalidReason(this, "'AffectedUserEmail' must be filled in", new string[1]
                     {
                         "AffectedUserEmail"
                     }));
                 else if (this._usage_Input_AffectedUserEmail == WebParamUsageType.Request)
-                    list.Add(new InvalidReason((IValid) this, "'AffectedUserEmail' is empty", BreakLevel.Normal, new string[1]
+                    list.Add(new InvalidReason(this, "'AffectedUserEmail' is empty", BreakLevel.Normal, new string[1]
                     {
                         "AffectedUserEmail"
                     }));
@@ -317,19 +317,19 @@ namespace SD.Components.ServiceCalls
         public override void WriteToStream(ObjectWriteStream stream)
         {
             base.WriteToStream(stream);
-            stream.AddValue("_Url", (object)this._Url);
-            stream.AddValue("_Timeout", (object)this._Timeout);
+            stream.AddValue("_Url", this._Url);
+            stream.AddValue("_Timeout", this._Timeout);
             stream.AddValue("_canReturnNull", this._canReturnNull);
             stream.AddValue("_Result", this._Result);
-            stream.AddValue("_usage_Input_IncidentName", (object)this._usage_Input_IncidentName);
-            stream.AddValue("_IncidentName", (object)this._IncidentName);
-            stream.AddValue("_usage_Input_IncidentDescription", (object)this._usage_Input_IncidentDescription);
-            stream.AddValue("_IncidentDescription", (object)this._IncidentDescription);
-            stream.AddValue("_usage_Input_ContactEmail", (object)this._usage_Input_ContactEmail);
-            stream.AddValue("_ContactEmail", (object)this._ContactEmail);
-            stream.AddValue("_usage_Input_AffectedUserEmail", (object)this._usage_Input_AffectedUserEmail);
-            stream.AddValue("_AffectedUserEmail", (object)this._AffectedUserEmail);
-            stream.AddValue("_securityToken", (object)this._securityToken);
+            stream.AddValue("_usage_Input_IncidentName", this._usage_Input_IncidentName);
+            stream.AddValue("_IncidentName", this._IncidentName);
+            stream.AddValue("_usage_Input_IncidentDescription", this._usage_Input_IncidentDescription);
+            stream.AddValue("_IncidentDescription", this._IncidentDescription);
+            stream.AddValue("_usage_Input_ContactEmail", this._usage_Input_ContactEmail);
+            stream.AddValue("_ContactEmail", this._ContactEmail);
+            stream.AddValue("_usage_Input_AffectedUserEmail", this._usage_Input_AffectedUserEmail);
+            stream.AddValue("_AffectedUserEmail", this._AffectedUserEmail);
+            stream.AddValue("_securityToken", this._securityToken);
         }
 
         public override void ReadFromStream(ObjectReadStream stream)
@@ -373,23 +373,22 @@ namespace SD.Components.ServiceCalls
         {
             try
             {
-                object obj1 = (object) null;
                 string incidentName = (string) this.IncidentName.GetValue(data);
                 if (this._usage_Input_IncidentName != WebParamUsageType.Ignore)
                 {
                     if (this.IsDebugEnabled)
                     {
                         if (incidentName != null)
-                            this.LogDebug(data, string.Format("Param {0} of type = {1} and value = {2}", (object) "IncidentName", (object) typeof (string), (object) incidentName));
+                            this.LogDebug(data, string.Format("Param {0} of type = {1} and value = {2}", "IncidentName", typeof (string), incidentName));
                         else
-                            this.LogDebug(data, string.Format("Param {0} of type = {1} and value is NULL", (object) "IncidentName", (object) typeof (string)));
+                            this.LogDebug(data, string.Format("Param {0} of type = {1} and value is NULL", "IncidentName", typeof (string)));
                     }
                 }
                 else
                 {
                     if (typeof (string).IsValueType)
                         throw new Exception("ValueType webparam cannot be ignored");
-                    incidentName = (string) obj1;
+                    incidentName = null;
                 }
                 string incidentDescription = (string) this.IncidentDescription.GetValue(data);
                 if (this._usage_Input_IncidentDescription != WebParamUsageType.Ignore)
@@ -397,16 +396,16 @@ namespace SD.Components.ServiceCalls
                     if (this.IsDebugEnabled)
                     {
                         if (incidentDescription != null)
-                            this.LogDebug(data, string.Format("Param {0} of type = {1} and value = {2}", (object) "IncidentDescription", (object) typeof (string), (object) incidentDescription));
+                            this.LogDebug(data, string.Format("Param {0} of type = {1} and value = {2}", "IncidentDescription", typeof (string), incidentDescription));
                         else
-                            this.LogDebug(data, string.Format("Param {0} of type = {1} and value is NULL", (object) "IncidentDescription", (object) typeof (string)));
+                            this.LogDebug(data, string.Format("Param {0} of type = {1} and value is NULL", "IncidentDescription", typeof (string)));
                     }
                 }
                 else
                 {
                     if (typeof (string).IsValueType)
                         throw new Exception("ValueType webparam cannot be ignored");
-                    incidentDescription = (string) obj1;
+                    incidentDescription = null;
                 }
                 string contactEmail = (string) this.ContactEmail.GetValue(data);
                 if (this._usage_Input_ContactEmail != WebParamUsageType.Ignore)
@@ -414,16 +413,16 @@ namespace SD.Components.ServiceCalls
                     if (this.IsDebugEnabled)
                     {
                         if (contactEmail != null)
-                            this.LogDebug(data, string.Format("Param {0} of type = {1} and value = {2}", (object) "ContactEmail", (object) typeof (string), (object) contactEmail));
+                            this.LogDebug(data, string.Format("Param {0} of type = {1} and value = {2}", "ContactEmail", typeof (string), contactEmail));
                         else
-                            this.LogDebug(data, string.Format("Param {0} of type = {1} and value is NULL", (object) "ContactEmail", (object) typeof (string)));
+                            this.LogDebug(data, string.Format("Param {0} of type = {1} and value is NULL", "ContactEmail", typeof (string)));
                     }
                 }
                 else
                 {
                     if (typeof (string).IsValueType)
                         throw new Exception("ValueType webparam cannot be ignored");
-                    contactEmail = (string) obj1;
+                    contactEmail = null;
                 }
                 string affectedUserEmail = (string) this.AffectedUserEmail.GetValue(data);
                 if (this._usage_Input_AffectedUserEmail != WebParamUsageType.Ignore)
@@ -431,32 +430,32 @@ namespace SD.Components.ServiceCalls
                     if (this.IsDebugEnabled)
                     {
                         if (affectedUserEmail != null)
-                            this.LogDebug(data, string.Format("Param {0} of type = {1} and value = {2}", (object) "AffectedUserEmail", (object) typeof (string), (object) affectedUserEmail));
+                            this.LogDebug(data, string.Format("Param {0} of type = {1} and value = {2}", "AffectedUserEmail", typeof (string), affectedUserEmail));
                         else
-                            this.LogDebug(data, string.Format("Param {0} of type = {1} and value is NULL", (object) "AffectedUserEmail", (object) typeof (string)));
+                            this.LogDebug(data, string.Format("Param {0} of type = {1} and value is NULL", "AffectedUserEmail", typeof (string)));
                     }
                 }
                 else
                 {
                     if (typeof (string).IsValueType)
                         throw new Exception("ValueType webparam cannot be ignored");
-                    affectedUserEmail = (string) obj1;
+                    affectedUserEmail = null;
                 }
-                string str = (string) this.Url.GetValue(data);
+                string url = (string) this.Url.GetValue(data);
                 if (this.IsDebugEnabled)
-                    this.LogDebug(data, "Url = " + str);
-                int num = (int) this.Timeout.GetValue(data);
+                    this.LogDebug(data, "Url = " + url);
+                int timeout = (int) this.Timeout.GetValue(data);
                 if (this.IsDebugEnabled)
-                    this.LogDebug(data, "Timeout = " + num.ToString());
-                ProxySecurityToken proxySecurityToken = (ProxySecurityToken) null;
+                    this.LogDebug(data, "Timeout = " + timeout.ToString());
+                ProxySecurityToken proxySecurityToken = null;
                 if (this._securityToken.IsFilledIn())
                     proxySecurityToken = (ProxySecurityToken) this._securityToken.GetValue(data);
-                IncidentManagement incidentManagement1 = (IncidentManagement) ProxyFactory.GetProxy(typeof (IncidentManagement), (IProxySecurityProvider) proxySecurityToken);
-                incidentManagement1.Url = str;
-                incidentManagement1.Timeout = num;
-                string str1 = incidentManagement1.CreateIncidentSimple(incidentName, incidentDescription, contactEmail, affectedUserEmail);
-                if (str1 != null)
-                    data[this.Result] = (object) str1;
+                IncidentManagement incidentManagement = (IncidentManagement) ProxyFactory.GetProxy(typeof (IncidentManagement), proxySecurityToken);
+                incidentManagement.Url = url;
+                incidentManagement.Timeout = timeout;
+                string result = incidentManagement.CreateIncidentSimple(incidentName, incidentDescription, contactEmail, affectedUserEmail);
+                if (result != null)
+                    data[this.Result] = result;
                 else if (!this.CanReturnNull)
                 {
                     Exception exception = new Exception("Null return is not allowed");
