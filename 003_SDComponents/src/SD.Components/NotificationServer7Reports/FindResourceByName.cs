@@ -259,11 +259,7 @@ namespace SD.Components.NotificationServer7Reports
 						}
 						else
 						{
-                            try
-                            {
-                                info.SetValue(c, value, null);							
-                            }
-                            catch { throw; }
+                            info.SetValue(c, value, null);
 						}
 					}
 					else

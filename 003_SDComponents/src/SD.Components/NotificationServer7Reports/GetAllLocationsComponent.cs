@@ -268,11 +268,7 @@ namespace SD.Components.NotificationServer7Reports
                         }
                         else
                         {
-                            try
-                            {
-                                field.SetValue(r, val, null);
-                            }
-                            catch { throw; }
+                            field.SetValue(r, val, null);
                         }
                     }
                     else

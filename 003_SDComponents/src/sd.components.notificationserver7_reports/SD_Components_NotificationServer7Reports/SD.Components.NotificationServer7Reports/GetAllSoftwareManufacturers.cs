@@ -268,10 +268,7 @@ namespace SD.Components.NotificationServer7Reports
 							}
 						}
 						else{
-							try{
-								member.SetValue(item, value, null);
-							}
-							catch{ throw; }
+							member.SetValue(item, value, null);
 						}	
 					}
 					else if (IsDebugEnabled) LogDebug(data, string.Format("Unable to find PropertyInfo for field {0}", propertyName));
