@@ -35,7 +35,7 @@ namespace BRINENOR.WorkflowExtensions.ProcessManager
 		/// </summary>
 		public static string GetReportsURL(IData data)
 		{
-			return ((object)data[Constants.ENSEMBLE_URL]).ToString() + "/Reports/ReportingStorageGatewayService.asmx";
+			return data[Constants.ENSEMBLE_URL].ToString() + "/Reports/ReportingStorageGatewayService.asmx";
 		}
 
 		/// <summary>

@@ -112,7 +112,7 @@ public override void Run(IData data)
         LogDebug(data, "nsName = " + nsName);
     }
 	
-	bool useHTTPS = (bool)(object)UseHTTPS.GetValue(data);
+	bool useHTTPS = (bool)UseHTTPS.GetValue(data);
 	
     if (IsDebugEnabled)
     {

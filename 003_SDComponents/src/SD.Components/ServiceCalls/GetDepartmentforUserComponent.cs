@@ -324,7 +324,7 @@ namespace SD.Components.ServiceCalls
 		{
 			try 
 			{
-		object UserIDValue = (object)UserID.GetValue(data);
+		object UserIDValue = UserID.GetValue(data);
 		string UserIDParam = (string)UserIDValue;
 		if(_usage_Input_UserID == WebParamUsageType.UseHidden )
 		{

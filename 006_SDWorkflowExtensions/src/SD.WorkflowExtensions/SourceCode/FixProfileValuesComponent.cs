@@ -39,7 +39,7 @@ namespace SD.WorkflowExtensions.ProcessManager
         public override void WriteToStream(ObjectWriteStream info)
         {
             base.WriteToStream(info);
-            info.AddValue("profileid", (object)ProfileId);
+            info.AddValue("profileid", ProfileId);
         }
 
         public override void ReadFromStream(ObjectReadStream info)

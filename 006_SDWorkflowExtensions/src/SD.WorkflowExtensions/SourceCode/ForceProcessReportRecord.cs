@@ -416,23 +416,23 @@ namespace SD.WorkflowExtensions.ProcessManager
             ObjectWriteStream info)
         {
             base.WriteToStream(info);
-            info.AddValue("Result", (object)Result);
-            info.AddValue("ModelUsed", (object)ModelUsed);
-            info.AddValue("Priority", (object)Priority);
-            info.AddValue("PriorityColor", (object)PriorityColor);
-            info.AddValue("DescriptionText", (object)DescriptionText);
-            info.AddValue("ActionName", (object)ActionName);
-            info.AddValue("UsersSessionId", (object)UsersSessionId);
-            info.AddValue("EntryMethod", (object)EntryMethod);
+            info.AddValue("Result", Result);
+            info.AddValue("ModelUsed", ModelUsed);
+            info.AddValue("Priority", Priority);
+            info.AddValue("PriorityColor", PriorityColor);
+            info.AddValue("DescriptionText", DescriptionText);
+            info.AddValue("ActionName", ActionName);
+            info.AddValue("UsersSessionId", UsersSessionId);
+            info.AddValue("EntryMethod", EntryMethod);
             info.AddValue("PermissionsArrayVariableName", PermissionsArrayVariableName);
-            info.AddValue("Permissions", (object)Permissions);
+            info.AddValue("Permissions", Permissions);
             info.AddValue("OverrideReferenceTypeAndIDWithVariables", OverrideReferenceTypeAndIDWithVariables);
             info.AddValue("OverrideReferenceType", OverrideReferenceType);
             info.AddValue("OverrideReferenceID", OverrideReferenceID);
             info.AddValue("SelectProcessViewPage", SelectProcessViewPage);
-            info.AddValue("VariableSource", (object)VariableSource);
-            info.AddValue("ProcessViewerPage", (object)ProcessViewerPage);
-            info.AddValue("ProcessViewerPageID", (object)ProcessViewerPageID);
+            info.AddValue("VariableSource", VariableSource);
+            info.AddValue("ProcessViewerPage", ProcessViewerPage);
+            info.AddValue("ProcessViewerPageID", ProcessViewerPageID);
         }
 
         public override void ReadFromStream(

@@ -40,7 +40,7 @@ namespace SD.WorkflowExtensions.ProcessManager
         public override void WriteToStream(ObjectWriteStream info)
         {
             base.WriteToStream(info);
-            info.AddValue("profileid", (object)ProfileDefinitionId);
+            info.AddValue("profileid", ProfileDefinitionId);
         }
 
         public override void ReadFromStream(ObjectReadStream info)
