@@ -58,7 +58,6 @@ namespace SD.Components.ExchangeComponents
 
         public override void Run(LogicBase.Core.Data.IData data)
         {
-            List<ExchangeAttributeQuery> queries = new List<ExchangeAttributeQuery>();
             string exchgconnstring = (string)_exchangeConnectionString.GetValue(data);
             string problemID = (string)problemTaskID.GetValue(data);
             string changeID = (string)changeTrackingID.GetValue(data);
@@ -67,8 +66,8 @@ namespace SD.Components.ExchangeComponents
 
 
             FieldSetValue[] setfields = new FieldSetValue[] {new FieldSetValue("change_ticket_tracking_id",changeID) };
-            AndWhereSet byTrackingID = new AndWhereSet(new FieldWhereCondition("task_id",MessageQueryAttributeQueryType.Equals,problemID));
-            exchg.RunUpdateQuery(new UpdateStatement("ServiceDeskProblemManagement",setfields,byTrackingID));
+            AndWhereSet byTaskID = new AndWhereSet(new FieldWhereCondition("task_id",MessageQueryAttributeQueryType.Equals,problemID));
+            exchg.RunUpdateQuery(new UpdateStatement("ServiceDeskProblemManagement",setfields,byTaskID));
         }
 
         public override void WriteToStream(ObjectWriteStream info)

@@ -61,16 +61,15 @@ namespace SD.Components.ExchangeComponents
 
         public override void Run(LogicBase.Core.Data.IData data)
         {
-            List<ExchangeAttributeQuery> queries = new List<ExchangeAttributeQuery>();
             string exchgconnstring = (string)_exchangeConnectionString.GetValue(data);
             string problemID = (string)problemTrackingID.GetValue(data);
-            string changeID = (string)incidentTrackingID.GetValue(data);
+            string incidentID = (string)incidentTrackingID.GetValue(data);
             
             RelationalMapperExchange exchg = (RelationalMapperExchange)MessageExchangeFactory.GetExchange(exchgconnstring);
 
 
             FieldSetValue[] setfields = new FieldSetValue[] {new FieldSetValue("problem_ticket_tracking_id",problemID) };
-            AndWhereSet byTrackingID = new AndWhereSet(new FieldWhereCondition("tracking_id",MessageQueryAttributeQueryType.Equals,changeID));
+            AndWhereSet byTrackingID = new AndWhereSet(new FieldWhereCondition("tracking_id",MessageQueryAttributeQueryType.Equals,incidentID));
             exchg.RunUpdateQuery(new UpdateStatement("ServiceDeskIncidentManagement", setfields, byTrackingID));
         }
 
