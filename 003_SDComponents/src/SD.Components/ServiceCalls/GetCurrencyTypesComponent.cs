@@ -188,7 +188,6 @@ namespace SD.Components.ServiceCalls
 		{
 			try
 			{
-                object result = null;
 
                 #region Setting the timeout and url variables
                 string url = (string)Url.GetValue(data);
@@ -206,7 +205,7 @@ namespace SD.Components.ServiceCalls
                 #endregion
 
 				// make the call
-				ServiceDeskDataServices.ServiceDeskDataServices svc = (ServiceDeskDataServices.ServiceDeskDataServices)ProxyFactory.GetProxy(typeof(ServiceDeskDataServices.ServiceDeskDataServices), (LogicBase.Core.Security.IProxySecurityProvider)proxySecurityToken);
+				ServiceDeskDataServices.ServiceDeskDataServices svc = (ServiceDeskDataServices.ServiceDeskDataServices)ProxyFactory.GetProxy(typeof(ServiceDeskDataServices.ServiceDeskDataServices), proxySecurityToken);
 
                 
                 svc.Url = url;
