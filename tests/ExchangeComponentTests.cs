@@ -94,6 +94,7 @@ namespace ServiceDesk.Tests
     [InlineData(DB + "GetAllIncidentGroupings", "ResultObjectVariable=R", "Found", "<string>Software</string>", "Printer")]
     [InlineData(DB + "IsIncidentClosed", "IncidentTrackingID=inc-1|ClosedCodeVariableName=R", "true", "Fixed", "zzz")]
     [InlineData(DB + "GetLastXIncidentsBySubmitter", "SubmitterToFind=ann@example.com|NumberOfIncidentsToFind=5|ResultVariable=R", "Found", "IM-000101", "IM-000102")]
+    [InlineData(DB + "GetLastXIncidentsBySubmitter", "SubmitterToFind=ann@example.com|NumberOfIncidentsToFind=1|ResultVariable=R", "Found", "IM-000101", "IM-000100")]
     [InlineData(DB + "GetChangeRequestByTicketId", "ticketId=CM-000002|ResultVariableName=R", "Done", "<Title>Replace printer<", "mail")]
     [InlineData(DB + "GetChangeRequestById", "changeRequestId=chg-1|ResultVariableName=R", "Done", "<Title>Upgrade mail server<", "printer")]
     [InlineData(DB + "GetChangeRequestsNotCompleted", "ResultVariableName=R", "Done", "Upgrade mail server", "printer")]

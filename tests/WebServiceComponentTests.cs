@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
+using Brareza.ServiceDesk.Data;
 using LogicBase.Core.Data;
 using LogicBase.Core.Models.Workflow;
 using Xunit;
@@ -143,6 +144,18 @@ namespace ServiceDesk.Tests
     {
       string text = Text(Run("SD.Components.DB." + component, "ServiceDeskDataServices", "<property name='Incident' variable='Incident'/><property name='Result' value='Sla'/>")["Sla"]);
       Assert.Contains("Gold", text);
+    }
+
+    [Theory]
+    [InlineData("SetupSLARequirementsComponent")]
+    [InlineData("CheckAndChangeSLARequirementsComponent")]
+    public void AnIncidentWithNoSlaYetIsGivenOne(string component)
+    {
+      IData data = new OrchestrationData();
+      data["Incident"] = new ServiceDeskIncident { Priority = "1", SLA = null };
+      Host.RunOne(data, "<component type='SD.Components.DB." + component + ", SD.Components'><property name='Url' value='" + Server
+        + "ServiceDeskDataServices.asmx'/><property name='Incident' variable='Incident'/><property name='Result' value='Sla'/></component>");
+      Assert.Equal("Gold", ((ServiceDeskIncident)data["Sla"]).SLA.SlaName);
     }
 
     [Fact]

@@ -198,6 +198,9 @@ namespace SD.Components.DB {
                 wsProxy.Timeout = _Timeout_Value;
                 SLARequirements returnValue = wsProxy.SetupSLARequirements(_incident_param0);
                 if (returnValue != null) {
+                    if (_incident_param0.SLA == null) {
+                        _incident_param0.SLA = new SLA();
+                    }
                     _incident_param0.SLA.SetOverallTimeSpans(returnValue.WarnTimeSpan, returnValue.LateTimeSpan);
                     _incident_param0.SLA.SlaName = returnValue.Name;
                     _incident_param0.SLA.SlaExternalId = returnValue.SlaExternalId;
@@ -309,6 +312,9 @@ namespace SD.Components.DB {
                     if (_incident_param0.SLA == null || string.IsNullOrEmpty(_incident_param0.SLA.SlaName)) {
                         //first time setting SLA
                         log.LogDebug(this, "SLA is new.");
+                        if (_incident_param0.SLA == null) {
+                            _incident_param0.SLA = new SLA();
+                        }
                         _incident_param0.SLA.SetOverallTimeSpans(returnValue.WarnTimeSpan, returnValue.LateTimeSpan);
                         _incident_param0.SLA.SlaName = returnValue.Name;
                         _incident_param0.SLA.SlaExternalId = returnValue.SlaExternalId;

@@ -105,6 +105,12 @@ namespace SD.Components.DB
             {
                 incidents.Add((string)reader["incident_id"]);
             }
+            int numberToFind = (int) numberOfIncidentsToFind.GetValue(data);
+            incidents.Sort();
+            if (incidents.Count > numberToFind)
+            {
+                incidents.RemoveRange(0, incidents.Count - numberToFind);
+            }
 
             if (incidents.Count > 0)
             {
